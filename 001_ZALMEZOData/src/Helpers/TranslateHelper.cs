@@ -1,0 +1,103 @@
+using ZALMEZO.Common.Constants;
+using ZALMEZO.Common.ZALMEZOExtensions;
+using ZALMEZO.Common.Generics;
+using ZALMEZO.Common.Helpers;
+using ZALMEZO.Common.Items;
+using ZALMEZO.Data.Interfaces.Base;
+using Newtonsoft.Json;
+using static ZALMEZO.Common.Constants.FieldConstants;
+
+namespace ZALMEZO.Data.Helpers
+{
+    /// <summary>
+    /// Looks up interface text by key. An unknown key, a missing file or any error gives back the
+    /// key itself.
+    /// </summary>
+    public class TranslateHelper : ITranslateHelper
+    {
+        private object _lockObject { get; set; }
+
+        private Dictionary<string, string> LanguageDic { get; set; }
+
+        /// <summary>
+        /// Static, so one language code is shared by all instances, while each instance holds its
+        /// own dictionary.
+        /// </summary>
+        private static string CurrentLanguageCode { get; set; }
+
+        public string this[string key] => Get(key);
+
+        public string Get(string key)
+        {
+            _lockObject = new object();
+            lock (_lockObject)
+            {
+                try
+                {
+                    // On the first call tr-TR.json is loaded whatever the request language. The
+                    // code is then set to the session language, so tr-TR stays in use until a
+                    // later request asks for a different language.
+                    if (CurrentLanguageCode.IsNullOrEmpty())
+                    {
+                        string path = ServiceHelper.GetOptions<LocalizationItem>().DefaultLanguagesPath + "\\tr-TR.json";
+
+                        path = path.ToAttachPath(Directory.GetCurrentDirectory());
+
+                        if (path.IsExists())
+                        {
+                            string jsonString = Singleton<FileHelper>.Instance.ReadAllText(path);
+                            LanguageDic = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonString);
+                        }
+
+                        CurrentLanguageCode = SessionHelper.Language;
+                    }
+                    else if (!CurrentLanguageCode.Equals(SessionHelper.Language))
+                    {
+                        LocalizationItem localization = ServiceHelper.GetOptions<LocalizationItem>();
+
+                        string path = localization.DefaultLanguagesPath + $"\\{SessionHelper.Language}.json";
+
+                        path = path.ToAttachPath(Directory.GetCurrentDirectory());
+
+                        if (path.IsExists())
+                        {
+                            string jsonString = Singleton<FileHelper>.Instance.ReadAllText(path);
+                            LanguageDic = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonString);
+                        }
+                        else
+                        {
+                            path = localization.DefaultLanguagesPath + "\\en-US.json";
+
+                            path = path.ToAttachPath(Directory.GetCurrentDirectory());
+
+                            if (path.IsExists())
+                            {
+                                string jsonString = Singleton<FileHelper>.Instance.ReadAllText(path);
+
+                                LanguageDic = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonString);
+                            }
+                        }
+
+                        // Set even when neither file existed. The previous dictionary then stays
+                        // in use.
+                        CurrentLanguageCode = SessionHelper.Language;
+                    }
+
+                    string message = key;
+
+                    // TryGetValue sets message to null on a miss, so the key is restored here.
+                    if (LanguageDic is null || !LanguageDic.TryGetValue(key, out message))
+                    {
+                        message = key;
+                    }
+
+                    return message;
+                }
+                catch
+                {
+                    return key;
+                }
+            }
+        }
+    }
+}

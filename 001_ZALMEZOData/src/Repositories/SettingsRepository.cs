@@ -1,0 +1,25 @@
+using ZALMEZO.Common.Items;
+using ZALMEZO.Domain.Entities;
+using Microsoft.EntityFrameworkCore;
+using static System.Collections.Specialized.BitVector32;
+using ZALMEZO.Data.Context;
+using ZALMEZO.Data.Generics;
+using ZALMEZO.Data.Interfaces;
+using ZALMEZO.Data.Repositories.Base;
+using ZALMEZO.Domain.Dto;
+using ZALMEZO.Domain.Entities.Base;
+
+namespace ZALMEZO.Data.Repositories
+{
+    /// <summary>
+    /// Holds no members of its own; settings go through the generic repository only.
+    /// </summary>
+    public class SettingsRepository : GenericRepository<t_Settings>, ISettingsRepository
+    {
+        private readonly AppDbContext appDbContext;
+
+        public SettingsRepository(AppDbContext context) : base(context)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ZALMEZO.Exchange
+{
+    public class ExchangeMobileDeviceIdentityItem
+    {
+        [Required]
+        public string Identity { get; set; }
+    }
+}

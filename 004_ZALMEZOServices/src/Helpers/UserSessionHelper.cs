@@ -1,0 +1,46 @@
+using ZALMEZO.Common.Enums;
+using ZALMEZO.Common.Items;
+using Microsoft.AspNetCore.Http;
+using System.Net;
+
+namespace ZALMEZO.Services.Helpers
+{
+    public class UserSessionHelper
+    {
+
+        public UserSessionHelper()
+        {
+
+        }
+
+        public ResultItem SetUser(HttpContext context, LoginUserGroupItem loginUserGroupItem)
+        {
+            try
+            {
+                // The cache key is derived from the SAM account name, so users with the same name
+                // in different domains share one entry.
+                var cachedKey = $"ZALMEZO-SetUser-{loginUserGroupItem.User.SamAccountName}";
+                // Also stored on the request so later code in the same request can read it without
+                // going to the cache.
+                context.Items["LoginUserGroupItem"] = loginUserGroupItem;
+
+                CachedItem<LoginUserGroupItem> settingCache3 = new CachedItem<LoginUserGroupItem>(cachedKey, loginUserGroupItem, CacheDurationEnum.Microsoft);
+
+                return new ResultItem(resultStatus: true,
+                data: null,
+                message: "",
+                httpStatusCode: HttpStatusCode.OK,
+                customCode: "");
+            }
+            catch
+            {
+                // Failure still reports HTTP OK; only resultStatus shows the error.
+                return new ResultItem(resultStatus: false,
+                    data: null,
+                    message: "",
+                    httpStatusCode: HttpStatusCode.OK,
+                    customCode: "");
+            }
+        }
+    }
+}
