@@ -1,5 +1,3 @@
-using ZALMEZO.Common.Dto;
-
 namespace ZALMEZO.Domain.Dto;
 
 /// <summary>

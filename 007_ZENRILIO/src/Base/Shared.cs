@@ -2,13 +2,11 @@ using ZENRILIO.Constants;
 using ZENRILIO.Extensions;
 using ZENRILIO.Generics;
 using ZENRILIO.Helpers;
-using Microsoft.Web.Administration;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.DirectoryServices.Protocols;
 using System.Linq;
-using System.Windows.Forms;
 using ZENRILIO.Items;
 using ZENRILIO.Enums;
 

@@ -94,7 +94,7 @@ namespace ZENRILIO.Extensions {
         /// <param name="str">Çevrilmek istenen veri.</param>
         /// <param name="defValue">Default Değer.</param>
         /// <returns></returns>
-        public static long ToLongDef(this string str, long defValue) {
+        public static long ToLongDef(this string str, long defValue = 0) {
             if (str.IsNullOrEmpty())
                 return defValue;
 

@@ -6,5 +6,6 @@ public enum SmsProviderEnum
     /// Zero is the default for an unset value, so None marks that no provider was chosen.
     /// </summary>
     None = 0,
-    GenericProvider
+    GenericProvider,
+    My_Jeeb
 }

@@ -1,0 +1,62 @@
+namespace ZALMEZO.Common.Enums
+{
+    /// <summary>
+    /// What an event-log entry is about; the value is written as the entry's event id, so members
+    /// keep their numbers once released.
+    /// </summary>
+    public enum EventLogCustomType
+    {
+        ActiveDirectorUserReadError = 1,
+        ActiveDirectory,
+        AddLicenseSettings,
+        AddUpdateSettings,
+        BuiltInUserSettingsNotFound,
+        CaptchaError,
+        CaptchaInvalid,
+        CaptchaWarning,
+        CheckYourSmsSettings,
+        CreateTokenFailed,
+        CriticalDataManipulation,
+        DevelopmentLog,
+        DomainEmptyUserMobileAttribute,
+        DomainNotFound,
+        DomainUserGuidEmpty,
+        ErrorAdGetUsers,
+        ExceptionError,
+        GeneralExceptionMessage,
+        InvalidCredentialsMessage,
+        Login,
+        LoginCheckYourDomain,
+        LoginController,
+        LoginDomainNull,
+        LoginException,
+        LoginNullOrEmpty,
+        LoginOResultInvalid,
+        LoginParameterCheckError,
+        LoginSettingsCacheSet,
+        LoginSettingsChechSetError,
+        LoginSignDomainInvalid,
+        LoginSignUsernameInvalid,
+        LoginTokenCheckFalse,
+        LoginTokenNullError,
+        LookupsRepositoryException,
+        MobilePhoneNullWithDomain,
+        OperationError,
+        PowerShellLogs,
+        RolesService,
+        SmsLengthWarning,
+        SmsPassExpired,
+        SmsPassLoginError,
+        SmsPassLoginException,
+        SmsPassRowNotFound,
+        SmsPassWrongCode,
+        TokenError,
+        TokenTrueFalseFail,
+        UiLoginRootError,
+        UserGroupNotFound,
+        UserPermissions,
+        UserRepository,
+        WrongSmsCode,
+        ZALMEZOSystemError
+    }
+}

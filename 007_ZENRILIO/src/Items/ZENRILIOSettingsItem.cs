@@ -1,0 +1,7 @@
+namespace ZENRILIO.Items
+{
+    public class ZENRILIOSettingsItem
+    {
+        public ActiveDirectorySettingsItem ActiveDirectorySettings { get; set; }
+    }
+}
