@@ -36,5 +36,7 @@ namespace ZALMEZO.Data.Context
         public DbSet<t_EventLogs> t_EventLogs { get; set; }
 
         public DbSet<t_ReleaseNotes> t_ReleaseNotes { get; set; }
+
+        public DbSet<t_Groups> t_Groups { get; set; }
     }
 }

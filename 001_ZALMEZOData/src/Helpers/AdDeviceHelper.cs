@@ -11,7 +11,6 @@ using ZALMEZO.Common.Enums;
 using ZALMEZO.Common.Generics;
 using ZALMEZO.Common.Items;
 using ZALMEZO.Data.Constants;
-using ZALMEZO.Data.RepositoryParts;
 using ZALMEZO.Domain.Dto;
 
 namespace ZALMEZO.Data.Helpers;

@@ -5,7 +5,6 @@ using ZALMEZO.Common.Helpers;
 using ZALMEZO.Common.Items;
 using ZALMEZO.Data.Interfaces.Base;
 using Newtonsoft.Json;
-using static ZALMEZO.Common.Constants.FieldConstants;
 
 namespace ZALMEZO.Data.Helpers
 {
@@ -34,12 +33,11 @@ namespace ZALMEZO.Data.Helpers
             {
                 try
                 {
-                    // On the first call tr-TR.json is loaded whatever the request language. The
-                    // code is then set to the session language, so tr-TR stays in use until a
-                    // later request asks for a different language.
+                    // On the first call the file of the session language is loaded, and the code
+                    // is set to that language.
                     if (CurrentLanguageCode.IsNullOrEmpty())
                     {
-                        string path = ServiceHelper.GetOptions<LocalizationItem>().DefaultLanguagesPath + "\\tr-TR.json";
+                        string path = ServiceHelper.GetOptions<LocalizationItem>().DefaultLanguagesPath + $"/{SessionHelper.Language}.json";
 
                         path = path.ToAttachPath(Directory.GetCurrentDirectory());
 
@@ -55,7 +53,7 @@ namespace ZALMEZO.Data.Helpers
                     {
                         LocalizationItem localization = ServiceHelper.GetOptions<LocalizationItem>();
 
-                        string path = localization.DefaultLanguagesPath + $"\\{SessionHelper.Language}.json";
+                        string path = localization.DefaultLanguagesPath + $"/{SessionHelper.Language}.json";
 
                         path = path.ToAttachPath(Directory.GetCurrentDirectory());
 
@@ -66,7 +64,7 @@ namespace ZALMEZO.Data.Helpers
                         }
                         else
                         {
-                            path = localization.DefaultLanguagesPath + "\\en-US.json";
+                            path = localization.DefaultLanguagesPath + "/en-US.json";
 
                             path = path.ToAttachPath(Directory.GetCurrentDirectory());
 

@@ -1,4 +1,3 @@
-using ZALMEZO.Common.Helpers.FastReports;
 using ZALMEZO.Common.Items;
 using ZALMEZO.Common.Items.FastReport;
 using ZALMEZO.Common.Items.FastReport.SearchItem;

@@ -2,9 +2,6 @@ using System.Diagnostics;
 using System.Linq.Expressions;
 using System.Net;
 using ZALMEZO.Common.Enums;
-using ZALMEZO.Common.ZALMEZOExtensions.DataManager.DataExtensions;
-using ZALMEZO.Common.ZALMEZOExtensions.GlobalExtensions;
-using ZALMEZO.Common.ZALMEZOExtensions.ListExtensions;
 using ZALMEZO.Common.Generics;
 using ZALMEZO.Common.Helpers;
 using ZALMEZO.Common.Items;
@@ -13,12 +10,10 @@ using ZALMEZO.Data.Context;
 using ZALMEZO.Data.Generics;
 using ZALMEZO.Data.Helpers;
 using ZALMEZO.Data.Interfaces;
-using ZALMEZO.Domain.DbContext;
 using ZALMEZO.Domain.Dto;
 using ZALMEZO.Domain.Entities;
 using ZALMEZO.Data.Repositories.Base;
 using Microsoft.EntityFrameworkCore;
-using ZALMEZO.Common.Enums.Lookups;
 
 namespace ZALMEZO.Data.Repositories
 {

@@ -8,16 +8,13 @@ using ZALMEZO.Data.Generics;
 using ZALMEZO.Data.Helpers;
 using ZALMEZO.Data.Interfaces;
 using ZALMEZO.Data.Repositories.Base;
-using ZALMEZO.Core;
 using ZALMEZO.Common.Items.Settings;
 using ZALMEZO.Common.Generics;
-using ZALMEZO.Data.Base;
 using ZALMEZO.Common.Enums;
 using ZALMEZO.Domain.Entities.Base;
 using System.DirectoryServices.AccountManagement;
 using System.DirectoryServices;
 using ZALMEZO.Domain.Dto;
-using ZALMEZO.Common.ZALMEZOExtensions.ConversionExtensions;
 
 namespace ZALMEZO.Data.Repositories
 {

@@ -1,4 +1,6 @@
 using ZALMEZO.Common.Items;
+using ZALMEZO.Common.Enums;
+using System.Diagnostics;
 using ZALMEZO.Domain.Entities;
 using Microsoft.EntityFrameworkCore;
 using static System.Collections.Specialized.BitVector32;
@@ -9,7 +11,6 @@ using ZALMEZO.Data.Repositories.Base;
 using ZALMEZO.Common.Generics;
 using ZALMEZO.Data.Helpers;
 using ZALMEZO.Domain.Dto;
-using ZALMEZO.Data.Base;
 using System.Linq.Expressions;
 using System.ComponentModel.Design;
 using System.DirectoryServices;

@@ -1,4 +1,7 @@
 using ZALMEZO.Common.Items;
+using ZALMEZO.Common.Enums;
+using ZALMEZO.Data.Helpers;
+using System.Diagnostics;
 using ZALMEZO.Domain.Entities;
 using Microsoft.EntityFrameworkCore;
 using System.Net;
@@ -9,7 +12,6 @@ using ZALMEZO.Data.Interfaces;
 using ZALMEZO.Data.Repositories.Base;
 using ZALMEZO.Common.Generics;
 using ZALMEZO.Domain.Dto;
-using ZALMEZO.Common.ZALMEZOExtensions.ConversionExtensions;
 
 namespace ZALMEZO.Data.Repositories
 {

@@ -21,4 +21,11 @@ public class t_RolesMapDto : DtoBase
 
     [MaxLength(1024)]
     public string SearchBase { get; set; }
+
+    /// <summary>
+    /// The member's account name (or mail) and display name, filled when role maps are listed.
+    /// </summary>
+    public string MemberGUID { get; set; }
+
+    public string MemberName { get; set; }
 }

@@ -1,0 +1,8 @@
+using ZALMEZO.Domain.Entities;
+using ZALMEZO.Domain.Interfaces.Base;
+
+namespace ZALMEZO.Data.Interfaces;
+
+public interface IEventLogsRepository : IGenericRepository<t_EventLogs>
+{
+}
