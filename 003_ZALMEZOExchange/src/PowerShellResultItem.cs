@@ -20,7 +20,7 @@ namespace ZALMEZO.Exchange
             Message = string.Empty;
             ProcessCode = 0;
         }
-        public PowerShellResultItem(bool isOk, T data, string message, int processCode)
+        public PowerShellResultItem(bool isOk, T data, string message, int processCode = 0)
         {
             IsOk = isOk;
             Data = data;
