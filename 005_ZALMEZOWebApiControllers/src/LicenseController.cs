@@ -1,6 +1,5 @@
 using ZALMEZO.Common.ZALMEZOExtensions;
 using ZALMEZO.Common.Items;
-using ZALMEZO.Common.Models.Attributes;
 using ZALMEZO.Domain.Dto;
 using ZALMEZO.Exchange.License;
 using ZALMEZO.Services.Interfaces;

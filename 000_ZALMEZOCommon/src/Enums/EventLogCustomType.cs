@@ -44,6 +44,7 @@ namespace ZALMEZO.Common.Enums
         OperationError,
         PowerShellLogs,
         RolesService,
+        RolesService_GetByRolesName,
         SmsLengthWarning,
         SmsPassExpired,
         SmsPassLoginError,

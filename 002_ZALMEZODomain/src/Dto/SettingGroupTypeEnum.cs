@@ -6,6 +6,7 @@ namespace ZALMEZO.Domain.Dto
     public enum SettingGroupTypeEnum
     {
         DefaultSettings = 1,
-        GroomingSettings = 2
+        GroomingSettings = 2,
+        ZALMEZO = 3
     }
 }

@@ -6,7 +6,7 @@ namespace ZALMEZO.Services.Interfaces;
 public interface ITokenService : IServiceBase
 {
     /// <summary>
-    /// Returns the token together with a flag telling the caller the user's password has expired.
+    /// Returns the token together with a flag telling whether it could be made.
     /// </summary>
-    Task<(string token, bool passwordExpired)> GetTokenAsync(LoginUserGroupItem item);
+    Task<(string TokenHandler, bool Result)> GetTokenAsync(LoginUserGroupItem item);
 }

@@ -2,6 +2,7 @@ using ZALMEZO.Common.Constants;
 using ZALMEZO.Data.Constants;
 using ZALMEZO.Data.Helpers;
 using ZALMEZO.Exchange;
+using ZALMEZO.Services.Helpers;
 using ZALMEZO.Services.Interfaces;
 using ZALMEZO.Services.Services.Base;
 using System.Linq;
@@ -33,9 +34,9 @@ namespace ZALMEZO.Services.Services
 
         public async Task<PowerShellResultItem<string>> CheckWindowsServiceAsync(string serviceName)
         {
-            PowerShellResultItem<string> result = new PowerShellResultItem<string>();
+            var service = SystemHelper.Instance.IsRunningService(serviceName);
 
-            return result;
+            return new PowerShellResultItem<string>(service.Result, null, service.Message);
         }
     }
 }

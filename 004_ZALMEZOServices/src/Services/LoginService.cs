@@ -9,7 +9,6 @@ using ZALMEZO.Data.Helpers;
 using ZALMEZO.Domain.Dto;
 using ZALMEZO.Domain.Dto.Base;
 using ZALMEZO.Domain.Entities;
-using ZALMEZO.Domain.Models;
 using ZALMEZO.Infrustructure.AutoMapper;
 using ZALMEZO.Services.Helpers;
 using ZALMEZO.Services.Interfaces;
@@ -119,7 +118,7 @@ namespace ZALMEZO.Services.Services
                 }
 
                 var domain = await _unitofwork.DomainRepository.GetAllAsync(x => x.ObjectGUID == obj.Domain && x.IsDeleted == 0 && x.IsEnabled == 1);
-                if (domain == null && domain.Count() == 0)
+                if (domain == null || domain.Count() == 0)
                 {
                     Singleton<LogHelper>.Instance.WriteLog(System.Diagnostics.EventLogEntryType.Warning, EventLogCustomType.DomainNotFound, ZALMEZO.Common.Constants.EventLogConstants.DomainNotFoundFromDB);
                     return new ResultItem(false, null, MessageConstants.DomainNotFound, HttpStatusCode.OK, "-1");

@@ -1,7 +1,6 @@
 using ZALMEZO.Common.ZALMEZOExtensions;
 using ZALMEZO.Common.Items;
 using ZALMEZO.Data.Interfaces;
-using ZALMEZO.Data.Notification;
 using ZALMEZO.Domain.Dto;
 using ZALMEZO.Domain.Entities;
 using ZALMEZO.Domain.Interfaces;

@@ -150,7 +150,7 @@ public class ReportService : ServiceBase, IReportService<ResultItem>, IServiceBa
 
             #endregion ConnecitonStringFastReportServerSide
 
-            if (request.Guid == FastReportConstants.ProccessList)
+            if (rGuid == FastReportConstants.ProccessList)
             {
                 var ListRequest = Singleton<JsonHelper>.Instance.DeserizalizeObject<FRRequestProccessReportSearchItem>(request.Json);
                 var ownerUserString = string.Join(",", ListRequest.ProccessOwnerUsers);

@@ -79,7 +79,7 @@ namespace ZALMEZO.Services.Services
                                 // the GUID's octet-string form rather than its usual text form.
                                 var searchItem = new DirectorySearcher(domainEntry)
                                 {
-                                    Filter = $"({CommonLdapProperties.ObjectGUID}={guid.GetValueOrDefault().ToOctectString()})",
+                                    Filter = $"({CommonLdapProperties.ObjectGUID}={guid.ToOctectString()})",
                                     SearchScope = SearchScope.Subtree,
                                     SizeLimit = 200
                                 }.FindOne();

@@ -15,11 +15,9 @@ using System.Threading.Tasks;
 using ZALMEZO.Common.Constants;
 using ZALMEZO.Common.Enums;
 using ZALMEZO.Common.Generics;
-using ZALMEZO.Common.Generics.Exceptions;
 using ZALMEZO.Common.Helpers;
 using ZALMEZO.Data.Helpers;
 using ZALMEZO.Exchange.Generic;
-using ZALMEZO.Exchange.Providers.Microsoft.Exchange.WebServices.Data;
 using ZALMEZO.Data.Constants;
 using ZALMEZO.Common.ZALMEZOExtensions;
 using ZALMEZO.Exchange.Items;
@@ -213,7 +211,7 @@ namespace ZALMEZO.Services.Services
                 if (response.Data != null)
                 {
                     oSettings = (t_Settings)response.Data;
-                    oSettings.JSON = JsonHelper.Instance.SerializeObject(zalmeZoSmsProviderItem, encrypt: false);
+                    oSettings.JSON = JsonHelper.Instance.SerializeObject(zalmeZoSmsProviderItem, isIndented: false);
                     oSettings.ModifiedBy = SessionHelper.User.User.ObjectGuid;
                     oSettings.ModifiedAt = DateTime.Now;
                 }
@@ -226,7 +224,7 @@ namespace ZALMEZO.Services.Services
                     oSettings.IsEnabled = 1;
                     oSettings.CreatedAt = DateTime.UtcNow;
                     oSettings.CreatedBy = LookupConstants.SystemGuid;
-                    oSettings.JSON = JsonHelper.Instance.SerializeObject(zalmeZoSmsProviderItem, encrypt: false);
+                    oSettings.JSON = JsonHelper.Instance.SerializeObject(zalmeZoSmsProviderItem, isIndented: false);
                 }
 
                 var oSettingsDto = _mapper.Map<t_SettingsDto>(oSettings);
@@ -268,7 +266,7 @@ namespace ZALMEZO.Services.Services
                 resSettings.CreatedAt = DateTime.UtcNow;
                 resSettings.CreatedBy = LookupConstants.SystemGuid;
                 ZALMEZOSmsProviderItem zalmeZoSmsProviderItem = new ZALMEZOSmsProviderItem();
-                resSettings.JSON = JsonHelper.Instance.SerializeObject(zalmeZoSmsProviderItem, encrypt: false);
+                resSettings.JSON = JsonHelper.Instance.SerializeObject(zalmeZoSmsProviderItem, isIndented: false);
             }
 
             return new ResultItem(true, resSettings.JSON, "", System.Net.HttpStatusCode.OK, "");
@@ -1130,10 +1128,11 @@ namespace ZALMEZO.Services.Services
             var fileExt = System.IO.Path.GetExtension(file.FileName);
             string saveAs = System.IO.Path.GetFileName(fileName + fileExt);
 
-            string path = System.IO.Path.Combine(Directory.GetCurrentDirectory(), saveDir, saveAs);
+            string path = System.IO.Path.Combine(Directory.GetCurrentDirectory(), saveDir.Replace('\\', System.IO.Path.DirectorySeparatorChar), saveAs);
 
             try
             {
+                Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
                 System.IO.File.Delete(path);
 
                 using (var fileStream = new FileStream(path, FileMode.Create))
