@@ -43,7 +43,7 @@ namespace ZALMEZO.Web.Api.Controllers
 
 			Singleton<LogHelper>.Instance.WriteLog(EventLogEntryType.Error, EventLogCustomType.ZALMEZOSystemError, jsonSerilize);
 
-			return null;
+			return new EmptyResult();
 		}
 
 		[Authorize]

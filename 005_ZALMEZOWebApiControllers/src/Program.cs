@@ -41,7 +41,7 @@ LicenseHelper.Instance.ServerAddress = configuration["LicenseServer:Address"] ??
 
 #region Data
 
-services.AddDbContext<AppDbContext>(options => options.UseNpgsql(configuration.GetConnectionString("DbConnectionString")));
+services.AddDbContext<AppDbContext>((provider, options) => options.UseNpgsql(provider.GetRequiredService<IConfiguration>().GetConnectionString("DbConnectionString")));
 services.AddScoped<ILogsRepository, LogsRepository>();
 services.AddScoped<IDomainRepository, DomainRepository>();
 services.AddScoped<IRolesMapRepository, RolesMapRepository>();

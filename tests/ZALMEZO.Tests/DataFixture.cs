@@ -9,6 +9,8 @@ using ZALMEZO.Data.Interfaces.Base;
 using ZALMEZO.Data.Repositories;
 using ZALMEZO.Data.UnitOfWorks;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ZALMEZO.Tests;
 
 /// <summary>
@@ -36,12 +38,21 @@ public class DataFixture
         var user = new LoginUserGroupItem();
         user.User.ObjectGuid = SessionUser;
         HttpContext.Items["LoginUserGroupItem"] = user;
-        var services = new ServiceCollection();
         services.AddSingleton<IHttpContextAccessor>(new FixedHttpContextAccessor { HttpContext = HttpContext });
         services.Configure<LocalizationItem>(x => { x.DefaultLanguage = "en-US"; x.DefaultLanguagesPath = LanguagesPath; });
         services.Configure<GeneralSettingsOptionsItem>(x => { });
         services.AddSingleton<ITranslateHelper, TranslateHelper>();
+    }
+
+    readonly ServiceCollection services = new ServiceCollection();
+
+    /// <summary>
+    /// ServiceHelper over these services (the API tests set the program's).
+    /// </summary>
+    public DataFixture Activate()
+    {
         ServiceHelper.Create(services);
+        return this;
     }
 
     public static readonly string LanguagesPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "zalmezo-tests-lang");

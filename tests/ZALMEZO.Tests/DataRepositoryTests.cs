@@ -13,8 +13,12 @@ using ZALMEZO.Domain.Entities;
 namespace ZALMEZO.Tests;
 
 [Collection("data")]
-public class DataRepositoryTests(DataFixture data)
+public class DataRepositoryTests
 {
+    readonly DataFixture data;
+
+    public DataRepositoryTests(DataFixture data) => this.data = data.Activate();
+
     static t_Roles Role(string name) => new t_Roles { ObjectGUID = Guid.NewGuid(), Name = name, CreatedAt = DateTime.Now, CreatedBy = Guid.NewGuid(), IsEnabled = 1 };
 
     [Fact]

@@ -72,11 +72,18 @@ public class ZenrilioExtensionsTests
 
 /// <summary>
 /// These tests write and remove basesettings.json beside the program, so they share one class and
-/// run one after another.
+/// put the file back as it was.
 /// </summary>
-public class BaseSettingsTests
+public class BaseSettingsTests : IDisposable
 {
     static readonly string SettingsPath = Path.Combine(PathConstants.AppPath, FileConstants.BaseSettingsFileName);
+    readonly byte[] original = File.Exists(SettingsPath) ? File.ReadAllBytes(SettingsPath) : null;
+
+    public void Dispose()
+    {
+        if (original != null)
+            File.WriteAllBytes(SettingsPath, original);
+    }
 
     [Fact]
     public void GetBaseSettings_ReadsTheFile_FallsBackToSiteName_AndIsEmptyWhenTheFileIsMissing()

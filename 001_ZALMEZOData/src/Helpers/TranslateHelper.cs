@@ -16,7 +16,7 @@ namespace ZALMEZO.Data.Helpers
     {
         private object _lockObject { get; set; }
 
-        private Dictionary<string, string> LanguageDic { get; set; }
+        private static Dictionary<string, string> LanguageDic { get; set; }
 
         /// <summary>
         /// Static, so one language code is shared by all instances, while each instance holds its

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Npgsql;
+using ZALMEZO.Data.Helpers;
+
+namespace ZALMEZO.Tests;
+
+/// <summary>
+/// The real Program on its own database of the PostgreSQL that tests/run.sh starts.
+/// </summary>
+public class ApiFixture : WebApplicationFactory<Program>
+{
+    public const string RootPassword = "Root-Pass-2026";
+    readonly string connection;
+    IServiceCollection appServices;
+
+    public ApiFixture()
+    {
+        // As the program does, before the process first uses Npgsql.
+        AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+        var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("ConnectionStrings__DbConnectionString")
+            ?? "Host=127.0.0.1;Port=55432;Username=postgres;Database=zalmezo");
+        builder.Database += "_api_tests";
+        connection = builder.ConnectionString;
+        using var admin = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(connection) { Database = "postgres" }.ConnectionString);
+        admin.Open();
+        using var drop = new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{builder.Database}\" WITH (FORCE)", admin);
+        drop.ExecuteNonQuery();
+    }
+
+    protected override void ConfigureWebHost(IWebHostBuilder builder)
+    {
+        builder.UseEnvironment("Production");
+        builder.ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string> { ["ConnectionStrings:DbConnectionString"] = connection }));
+        builder.ConfigureServices(services => appServices = services);
+    }
+
+    /// <summary>
+    /// The program's ServiceHelper again (the data tests set their own).
+    /// </summary>
+    public HttpClient Client()
+    {
+        var client = CreateClient();
+        ServiceHelper.Create(appServices);
+        return client;
+    }
+
+    public async Task<HttpClient> RootClient(string password = RootPassword)
+    {
+        var client = Client();
+        var login = await client.PostAsJsonAsync("api/zalmezo/Login/LoginZALMEZO", new { username = "root", password });
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", (await login.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("data").GetString());
+        return client;
+    }
+}
+
+[CollectionDefinition("api")]
+public class ApiCollection : ICollectionFixture<ApiFixture> { }
