@@ -177,6 +177,10 @@ public class DataRepositoryTests
         File.WriteAllText(Path.Combine(DataFixture.LanguagesPath, "en-US.json"), "{\"Success\":\"Succeeded\"}");
         var translate = ServiceHelper.GetTranslateHelper();
 
+        // The language in use is kept between calls (and tests): switch to Turkish first, so the
+        // English file is read now.
+        data.HttpContext.Request.Headers["Accept-Language"] = "tr-TR";
+        _ = translate["Success"];
         data.HttpContext.Request.Headers["Accept-Language"] = "en-US";
         Assert.Equal("Succeeded", translate["Success"]);
         data.HttpContext.Request.Headers["Accept-Language"] = "tr-TR";

@@ -1,0 +1,12 @@
+#!/usr/bin/env bash
+# Starts the Windows service the README's way: the Exchange server stand-in's store (the setting
+# ZALMEZO_EXCHANGE_STORE; .run/exchange-store.json, copied from the sample on first start), then
+# the service, which opens the pipe the API talks to and records itself as running for the API.
+# Stops on SIGTERM or Ctrl+C.
+set -euo pipefail
+ROOT="$(cd "$(dirname "$0")/.." && pwd)"
+mkdir -p "$ROOT/.run"
+export ZALMEZO_EXCHANGE_STORE="${ZALMEZO_EXCHANGE_STORE:-$ROOT/.run/exchange-store.json}"
+[ -f "$ZALMEZO_EXCHANGE_STORE" ] || cp "$ROOT/stubs/ExchangeServer/exchange-store.sample.json" "$ZALMEZO_EXCHANGE_STORE"
+dotnet build "$ROOT/006_ZALMEZOWindowsService/ZALMEZO.WindowsService.csproj" -c Release -v q -nologo
+exec dotnet "$ROOT/006_ZALMEZOWindowsService/bin/Release/net10.0/ZALMEZO.WindowsService.dll" "$@"

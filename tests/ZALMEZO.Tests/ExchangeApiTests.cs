@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Reflection;
+using System.Text.Json;
+using System.Threading.Tasks;
+using ZALMEZO.Common.Constants;
+using ZALMEZO.Common.Items;
+using ZALMEZO.Exchange.CommonConstants;
+using ZALMEZO.Exchange.Workers;
+using ZALMEZO.Services.Services;
+using ZALMEZO.WindowsService;
+
+namespace ZALMEZO.Tests;
+
+/// <summary>
+/// The Exchange jobs over HTTP through the real Program, over the real pipe to a pipe server
+/// running ServiceEntry's callback, with the Exchange server stand-in behind it.
+/// </summary>
+[Collection("api")]
+public class ExchangeApiTests : IDisposable
+{
+    static readonly string ServicesDir = Path.Combine(Path.GetTempPath(), $"zalmezo-services-tests-{Environment.ProcessId}");
+    static readonly Lazy<bool> pipe = new(() =>
+    {
+        var callback = typeof(ServiceEntry).GetMethod("MessageReceivedCallback", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        var entry = new ServiceEntry();
+        new PipelineServerWorker(new WorkerParameterItem(MessageReceivedCallback: m => callback.Invoke(entry, new[] { m })), Statics.PipelineGuidStr).StartOperation(false);
+        return true;
+    });
+    readonly ApiFixture api;
+    readonly string store = Path.Combine(Path.GetTempPath(), $"exchange-api-{Guid.NewGuid()}.json");
+    readonly string record = Path.Combine(ServicesDir, "Service1.service");
+
+    public ExchangeApiTests(ApiFixture api)
+    {
+        this.api = api;
+        _ = pipe.Value;
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "exchange-store.sample.json"), store);
+        Environment.SetEnvironmentVariable("ZALMEZO_EXCHANGE_STORE", store);
+        Environment.SetEnvironmentVariable("ZALMEZO_SERVICES_DIR", ServicesDir);
+        Directory.CreateDirectory(ServicesDir);
+        File.WriteAllText(record, Environment.ProcessId.ToString());
+    }
+
+    public void Dispose() => File.Delete(store);
+
+    async Task<HttpClient> Root()
+    {
+        var root = await api.RootClient();
+        await root.PostAsJsonAsync("api/zalmezo/Settings/AddOrUpdate", new { settingsGUID = GuidConstants.ExchangeConnectionSettingsGuid, settingsName = "x", groupType = 3, isEnabled = 1, createdAt = DateTime.Now,
+            json = JsonSerializer.Serialize(new { UserName = "admin@corp.example", Password = "Exch-Pass1", ExchangeUrl = "https://mail.corp.example/PowerShell/", AuthenticationType = 1 }) });
+        return root;
+    }
+
+    static async Task<JsonElement> Post(HttpClient client, string path, object body) => await (await client.PostAsJsonAsync("api/zalmezo/" + path, body)).Content.ReadFromJsonAsync<JsonElement>();
+
+    static async Task<JsonElement> Get(HttpClient client, string path) => await client.GetFromJsonAsync<JsonElement>("api/zalmezo/" + path);
+
+    static bool IsOk(JsonElement result) => result.GetProperty("isOk").GetBoolean();
+
+    JsonElement Store() => JsonDocument.Parse(File.ReadAllText(store)).RootElement;
+
+    [Fact]
+    public async Task CheckConnection_AcceptsTheStoresCredential_AndRefusesAnother_BothLogged()
+    {
+        var root = await Root();
+
+        Assert.True(IsOk(await Post(root, "Exchange/CheckConnection", new { userName = "admin@corp.example", password = "Exch-Pass1", exchangeUrl = "https://mail.corp.example/PowerShell/" })));
+        Assert.False(IsOk(await Post(root, "Exchange/CheckConnection", new { userName = "admin@corp.example", password = "wrong", exchangeUrl = "https://mail.corp.example/PowerShell/" })));
+        var logs = await Post(root, "Log/SearchLogManagement", new { lookupGuid = LookupConstants.EventLogs, startDate = DateTime.Today, endDate = DateTime.Today });
+        Assert.Contains(logs.GetProperty("data").EnumerateArray(), x => x.GetProperty("eventTitle").GetString() == "Connection Test");
+    }
+
+    [Fact]
+    public async Task OrganizationSettings_AreSetAndReadThroughBothControllers_AndABadAddressIsRefused()
+    {
+        var root = await Root();
+
+        Assert.True(IsOk(await Post(root, "Exchange/SetActiveSyncOrganizationSettings", new { defaultAccessLevel = "Quarantine", userMailInsert = "Ask IT", adminMailRecipients = "it@corp.example" })));
+        Assert.Equal("Quarantine", (await Get(root, "Exchange/GetActiveSyncOrganizationSettings")).GetProperty("data").GetProperty("defaultAccessLevel").GetString());
+        Assert.True(IsOk(await Post(root, "Settings/ExchangeSettingsGetActiveOrganizationApply", new { deviceAccessLevel = "Block", message = "No", adminMailRecipients = "sec@corp.example" })));
+        Assert.Equal("sec@corp.example", (await Get(root, "Settings/ExchangeSettingsGetActiveOrganization")).GetProperty("data").GetProperty("adminMailRecipients").GetString());
+
+        var refused = await Post(root, "Settings/ExchangeSettingsGetActiveOrganizationApply", new { deviceAccessLevel = "Allow", message = "", adminMailRecipients = "not-an-address" });
+        Assert.Equal("Invalid Email Data", refused.GetProperty("message").GetString());
+        Assert.Equal("Block", Store().GetProperty("OrganizationSettings").GetProperty("DefaultAccessLevel").GetString());
+    }
+
+    [Fact]
+    public async Task GetDevices_ListsTheDevicesTheFilterLeaves()
+    {
+        var devices = await Post(await Root(), "Exchange/GetDevices", new { deviceModel = "iP", deviceAccessState = "Allowed" });
+
+        Assert.Equal(new[] { "IPHONE1" }, devices.GetProperty("data").EnumerateArray().Select(x => x.GetProperty("deviceId").GetString()));
+    }
+
+    [Fact]
+    public async Task GetMobileDeviceStatisticsByIdentity_GivesTheDevicesStatistics()
+    {
+        var stats = await Post(await Root(), "Exchange/GetMobileDeviceStatisticsByIdentity", new { identity = "corp.example/Users/ayse/ExchangeActiveSyncDevices/Pixel" });
+
+        Assert.Equal("PIXEL1", stats.GetProperty("data").GetProperty("deviceID").GetString());
+    }
+
+    [Fact]
+    public async Task RemoveAllSessions_Answers()
+    {
+        Assert.True(IsOk(await Get(await Root(), "Exchange/RemoveAllSessions")));
+    }
+
+    [Fact]
+    public async Task RemoveSingleDevice_ByAnAdministrator_DeletesTheDevice()
+    {
+        await Root();
+        var admin = new LoginUserGroupItem();
+        admin.User.SamAccountName = "admin";
+        admin.Roles.Add(new RoleGuidItem { RoleGuid = ScopeConstants.RoleAdministrators });
+        var client = api.Client();
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", (await new TokenService().GetTokenAsync(admin)).TokenHandler);
+
+        Assert.True(IsOk(await Post(client, "Exchange/RemoveSingleDevice", new { objectGUID = "22222222-2222-2222-2222-222222222222" })));
+        Assert.DoesNotContain(Store().GetProperty("Devices").EnumerateArray(), x => x.GetProperty("DeviceId").GetString() == "PIXEL1");
+    }
+
+    [Fact]
+    public async Task RemoveOldDevices_AndItsSettingsForm_RemoveOnlyDevicesOlderThanTheMonths()
+    {
+        var root = await Root();
+
+        Assert.Equal("1 items removed", (await Post(root, "Exchange/RemoveOldDevices", new { month = 6 })).GetProperty("message").GetString());
+        var applied = await Post(root, "Settings/ExchangeSettingsOldDeviceDeleteApply", new { settingsGUID = GuidConstants.ExchangeDeleteOldDevicesSettingsGuid, settingsName = "x", groupType = 3, isEnabled = 1, createdAt = DateTime.Now, json = "{\"Month\":6}" });
+        Assert.Equal("0 items removed", applied.GetProperty("message").GetString());
+        Assert.Equal(new[] { "PIXEL1", "IPAD1" }, Store().GetProperty("Devices").EnumerateArray().Select(x => x.GetProperty("DeviceId").GetString()));
+    }
+
+    [Fact]
+    public async Task ExchangeSettingsTestConnection_ChecksTheGivenSettings_AndEveryJobSaysSoWhenTheServiceIsStopped()
+    {
+        var root = await Root();
+        var settings = new { settingsGUID = GuidConstants.ExchangeConnectionSettingsGuid, settingsName = "x", groupType = 3, isEnabled = 1, createdAt = DateTime.Now,
+            json = JsonSerializer.Serialize(new { UserName = "admin@corp.example", Password = "Exch-Pass1", ExchangeUrl = "https://mail.corp.example/PowerShell/" }) };
+        Assert.True(IsOk(await Post(root, "Settings/ExchangeSettingsTestConnection", settings)));
+
+        File.WriteAllText(record, "999999999");
+        var stopped = await Post(root, "Settings/ExchangeSettingsTestConnection", settings);
+        Assert.Equal("Service1 is not running", stopped.GetProperty("message").GetString());
+        Assert.Equal("Service1 is not running", (await Get(root, "Exchange/GetActiveSyncOrganizationSettings")).GetProperty("message").GetString());
+    }
+}
