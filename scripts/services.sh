@@ -2,6 +2,7 @@
 # Installs (apt-get) what is missing and starts the servers the program and its tests use, each on
 # a loopback port, with their data under .run/ (a fresh folder is made if missing):
 #   PostgreSQL  127.0.0.1:${PGPORT:-55432}, user postgres (trust), database zalmezo, data in /tmp
+#   SMTP        127.0.0.1:${SMTPPORT:-2525} (aiosmtpd), every mail it gets saved in .run/mail (a maildir)
 # Sourcing it exports the settings that point the programs at them. Running it again reuses
 # servers that are still up.
 set -euo pipefail
@@ -9,12 +10,15 @@ ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
 RUN="$ROOT/.run"
 mkdir -p "$RUN"
 export PGPORT="${PGPORT:-55432}"
+export SMTPPORT="${SMTPPORT:-2525}"
+listening() { (echo > "/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
 
 need=()
 ls /usr/lib/postgresql/*/bin/initdb >/dev/null 2>&1 || need+=(postgresql)
 # System.Drawing (the captcha) on Linux: libgdiplus and a font.
 ls /usr/lib/libgdiplus.so* /usr/lib/*/libgdiplus.so* >/dev/null 2>&1 || need+=(libgdiplus)
 [ -d /usr/share/fonts/truetype/dejavu ] || need+=(fonts-dejavu-core)
+/usr/bin/python3 -c "import aiosmtpd" 2>/dev/null || need+=(python3-aiosmtpd)
 if [ ${#need[@]} -gt 0 ]; then
     apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
 fi
@@ -35,3 +39,11 @@ fi
 psql -h 127.0.0.1 -p "$PGPORT" -U postgres -tAc "SELECT 1 FROM pg_database WHERE datname='zalmezo'" | grep -q 1 \
     || psql -h 127.0.0.1 -p "$PGPORT" -U postgres -qc "CREATE DATABASE zalmezo"
 export ConnectionStrings__DbConnectionString="Host=127.0.0.1;Port=$PGPORT;Username=postgres;Database=zalmezo"
+
+# SMTP: Debian's aiosmtpd, keeping each mail it receives as a file in the maildir .run/mail.
+if ! listening "$SMTPPORT"; then
+    mkdir -p "$RUN/mail/tmp" "$RUN/mail/new" "$RUN/mail/cur"
+    nohup /usr/bin/python3 -m aiosmtpd -n -l "127.0.0.1:$SMTPPORT" -c aiosmtpd.handlers.Mailbox "$RUN/mail" > "$RUN/smtp.log" 2>&1 &
+    for _ in $(seq 50); do listening "$SMTPPORT" && break; sleep 0.1; done
+fi
+export ZALMEZO_MAIL_DIR="$RUN/mail"

@@ -9,6 +9,8 @@ namespace FastReport.Export
     {
         public abstract string FileExtension { get; }
 
+        public abstract string ContentType { get; }
+
         public abstract void Export(Report report, Stream stream);
     }
 }
@@ -22,6 +24,8 @@ namespace FastReport.Export.Pdf
     public class PDFExport : FastReport.Export.ExportBase
     {
         public override string FileExtension => ".pdf";
+
+        public override string ContentType => "application/pdf";
 
         public override void Export(Report report, Stream stream)
         {
@@ -96,7 +100,7 @@ namespace FastReport.Export.Email
             attachment.Position = 0;
 
             using var message = new MailMessage(Account.Address, Address, Subject, MessageBody);
-            message.Attachments.Add(new Attachment(attachment, NameAttachmentFile + Export.FileExtension));
+            message.Attachments.Add(new Attachment(attachment, NameAttachmentFile + Export.FileExtension, Export.ContentType));
             using var client = new SmtpClient(Account.Host, Account.Port) { EnableSsl = Account.EnableSSL };
             if (!string.IsNullOrEmpty(Account.UserName))
                 client.Credentials = new NetworkCredential(Account.UserName, Account.Password);

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
@@ -37,6 +39,18 @@ public class ApiFixture : WebApplicationFactory<Program>
         drop.ExecuteNonQuery();
     }
 
+    /// <summary>
+    /// Removes the stored rows of a setting, so a test starts without it.
+    /// </summary>
+    public void DeleteSetting(Guid settingsGuid)
+    {
+        using var db = new NpgsqlConnection(connection);
+        db.Open();
+        using var delete = new NpgsqlCommand("DELETE FROM \"t_Settings\" WHERE \"SettingsGUID\" = @guid", db);
+        delete.Parameters.AddWithValue("guid", settingsGuid);
+        delete.ExecuteNonQuery();
+    }
+
     protected override void ConfigureWebHost(IWebHostBuilder builder)
     {
         builder.UseEnvironment("Production");
@@ -53,6 +67,30 @@ public class ApiFixture : WebApplicationFactory<Program>
         ServiceHelper.Create(appServices);
         return client;
     }
+
+    /// <summary>
+    /// A client signed in as a user with this role, as a directory user with a role map would be.
+    /// </summary>
+    public async Task<HttpClient> RoleClient(Guid role)
+    {
+        var client = Client();
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", await Token(role));
+        return client;
+    }
+
+    public static async Task<string> Token(Guid role)
+    {
+        var user = new ZALMEZO.Common.Items.LoginUserGroupItem();
+        user.User.SamAccountName = user.User.UserPrincipalName = "operator";
+        user.Roles.Add(new ZALMEZO.Common.Items.RoleGuidItem { RoleGuid = role });
+        return (await new ZALMEZO.Services.Services.TokenService().GetTokenAsync(user)).TokenHandler;
+    }
+
+    /// <summary>
+    /// The mails the SMTP server of tests/run.sh has received (the maildir ZALMEZO_MAIL_DIR).
+    /// </summary>
+    public static string[] Mails() =>
+        Directory.GetFiles(Path.Combine(Environment.GetEnvironmentVariable("ZALMEZO_MAIL_DIR") ?? "", "new")).Select(File.ReadAllText).ToArray();
 
     public async Task<HttpClient> RootClient(string password = RootPassword)
     {

@@ -100,11 +100,12 @@ public class ApiTests(ApiFixture api)
     {
         var root = await api.RootClient();
         var settings = new NotificationSettingsItem { ServerName = "127.0.0.1", Port = 2525, AuthRadioButton = true, UserEmail = "it@corp.example", UserPassword = "mail-pass" };
-        var added = await Post(root, "Settings/Add", Setting(Guid.Empty, "NotificationSettings", settings));
-        var id = added.GetProperty("data").GetProperty("id").GetInt64();
+        api.DeleteSetting(GuidConstants.NotificationSettingGuid);
+        Assert.True((await Post(root, "Settings/Add", Setting(Guid.Empty, "NotificationSettings", settings))).GetProperty("isOk").GetBoolean());
 
         JsonElement Stored(JsonElement read) => JsonDocument.Parse(read.GetProperty("data").GetProperty("json").GetString()).RootElement;
         var read = await Get(root, $"Settings/GetBySettingGuid?guid={GuidConstants.NotificationSettingGuid}");
+        var id = read.GetProperty("data").GetProperty("id").GetInt64();
         var hashed = Stored(read).GetProperty("UserPassword").GetString();
         Assert.Equal(64, hashed.Length);
 
