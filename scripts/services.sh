@@ -3,6 +3,7 @@
 # a loopback port, with their data under .run/ (a fresh folder is made if missing):
 #   PostgreSQL  127.0.0.1:${PGPORT:-55432}, user postgres (trust), database zalmezo, data in /tmp
 #   SMTP        127.0.0.1:${SMTPPORT:-2525} (aiosmtpd), every mail it gets saved in .run/mail (a maildir)
+#   Directory   127.0.0.1:389 (slapd, the Active Directory stand-in of stubs/Directory), data in .run/ldap
 # Sourcing it exports the settings that point the programs at them. Running it again reuses
 # servers that are still up.
 set -euo pipefail
@@ -19,7 +20,10 @@ ls /usr/lib/postgresql/*/bin/initdb >/dev/null 2>&1 || need+=(postgresql)
 ls /usr/lib/libgdiplus.so* /usr/lib/*/libgdiplus.so* >/dev/null 2>&1 || need+=(libgdiplus)
 [ -d /usr/share/fonts/truetype/dejavu ] || need+=(fonts-dejavu-core)
 /usr/bin/python3 -c "import aiosmtpd" 2>/dev/null || need+=(python3-aiosmtpd)
+[ -x /usr/sbin/slapd ] || need+=(slapd ldap-utils)
 if [ ${#need[@]} -gt 0 ]; then
+    # The packages' own services are not started (slapd's default instance especially).
+    [ -e /usr/sbin/policy-rc.d ] || printf '#!/bin/sh\nexit 101\n' > /usr/sbin/policy-rc.d && chmod +x /usr/sbin/policy-rc.d
     apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
 fi
 
@@ -47,3 +51,12 @@ if ! listening "$SMTPPORT"; then
     for _ in $(seq 50); do listening "$SMTPPORT" && break; sleep 0.1; done
 fi
 export ZALMEZO_MAIL_DIR="$RUN/mail"
+
+# Directory: slapd with the AD-like schema and data of stubs/Directory, loaded afresh on each start.
+if ! listening 389; then
+    rm -rf "$RUN/ldap"
+    python3 "$ROOT/stubs/Directory/make-directory.py" "$RUN/ldap"
+    /usr/sbin/slapadd -q -f "$RUN/ldap/slapd.conf" -l "$RUN/ldap/data.ldif"
+    /usr/sbin/slapd -f "$RUN/ldap/slapd.conf" -h "ldap://127.0.0.1:389/"
+    for _ in $(seq 50); do listening 389 && break; sleep 0.1; done
+fi

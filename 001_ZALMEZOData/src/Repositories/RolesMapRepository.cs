@@ -140,8 +140,10 @@ namespace ZALMEZO.Data.Repositories
                 }
             }
 
-            // Exceptions here are not caught and reach the caller.
-            return new ResultItem { Success = true, ResultObject = dtos };
+            // Exceptions here are not caught and reach the caller. The callers read the maps as
+            // UI_Res_RoleMapDto, the member's account name and display name as UserName and
+            // DisplayName.
+            return new ResultItem { Success = true, ResultObject = dtos.Select(d => new UI_Res_RoleMapDto { Id = d.Id, MemberObjectGuid = d.MemberObjectGUID, RoleObjectGuid = d.RoleObjectGUID, MemberType = d.MemberType, UserName = d.MemberGUID, DisplayName = d.MemberName, SearchBase = d.SearchBase }).ToList() };
         }
         /// <summary>
         /// Soft delete: rows keep existing with IsDeleted set to 1 and the modifier stamped. IDs
