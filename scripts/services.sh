@@ -2,7 +2,7 @@
 # Installs (apt-get) what is missing and starts the servers the program and its tests use, each on
 # a loopback port, with their data under .run/ (a fresh folder is made if missing):
 #   PostgreSQL  127.0.0.1:${PGPORT:-55432}, user postgres (trust), database zalmezo, data in /tmp
-#   SMTP        127.0.0.1:${SMTPPORT:-2525} (aiosmtpd), every mail it gets saved in .run/mail (a maildir)
+#   SMTP        127.0.0.1:${SMTPPORT:-2525} (aiosmtpd), every mail it gets saved in /tmp/zalmezo-mail-2525 (a maildir)
 #   Directory   127.0.0.1:389 (slapd, the Active Directory stand-in of stubs/Directory), data in .run/ldap
 # Sourcing it exports the settings that point the programs at them. Running it again reuses
 # servers that are still up.
@@ -44,13 +44,13 @@ psql -h 127.0.0.1 -p "$PGPORT" -U postgres -tAc "SELECT 1 FROM pg_database WHERE
     || psql -h 127.0.0.1 -p "$PGPORT" -U postgres -qc "CREATE DATABASE zalmezo"
 export ConnectionStrings__DbConnectionString="Host=127.0.0.1;Port=$PGPORT;Username=postgres;Database=zalmezo"
 
-# SMTP: Debian's aiosmtpd, keeping each mail it receives as a file in the maildir .run/mail.
+# SMTP: Debian's aiosmtpd, keeping each mail it receives as a file in a maildir under /tmp.
+export ZALMEZO_MAIL_DIR="/tmp/zalmezo-mail-$SMTPPORT"
 if ! listening "$SMTPPORT"; then
-    mkdir -p "$RUN/mail/tmp" "$RUN/mail/new" "$RUN/mail/cur"
-    nohup /usr/bin/python3 -m aiosmtpd -n -l "127.0.0.1:$SMTPPORT" -c aiosmtpd.handlers.Mailbox "$RUN/mail" > "$RUN/smtp.log" 2>&1 &
+    mkdir -p "$ZALMEZO_MAIL_DIR/tmp" "$ZALMEZO_MAIL_DIR/new" "$ZALMEZO_MAIL_DIR/cur"
+    nohup /usr/bin/python3 -m aiosmtpd -n -l "127.0.0.1:$SMTPPORT" -c aiosmtpd.handlers.Mailbox "$ZALMEZO_MAIL_DIR" > "$ZALMEZO_MAIL_DIR.log" 2>&1 &
     for _ in $(seq 50); do listening "$SMTPPORT" && break; sleep 0.1; done
 fi
-export ZALMEZO_MAIL_DIR="$RUN/mail"
 
 # Directory: slapd with the AD-like schema and data of stubs/Directory, loaded afresh on each start.
 if ! listening 389; then
