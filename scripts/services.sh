@@ -3,6 +3,7 @@
 # a loopback port, with their data under .run/ (a fresh folder is made if missing):
 #   PostgreSQL  127.0.0.1:${PGPORT:-55432}, user postgres (trust), database zalmezo, data in /tmp
 #   SMTP        127.0.0.1:${SMTPPORT:-2525} (aiosmtpd), every mail it gets saved in /tmp/zalmezo-mail-2525 (a maildir)
+#   Licence     127.0.0.1:${LICENSEPORT:-5081} (stubs/LicenseServer, refuses every request)
 #   Directory   127.0.0.1:389 (slapd, the Active Directory stand-in of stubs/Directory), data in .run/ldap
 # Sourcing it exports the settings that point the programs at them. Running it again reuses
 # servers that are still up.
@@ -12,6 +13,7 @@ RUN="$ROOT/.run"
 mkdir -p "$RUN"
 export PGPORT="${PGPORT:-55432}"
 export SMTPPORT="${SMTPPORT:-2525}"
+export LICENSEPORT="${LICENSEPORT:-5081}"
 listening() { (echo > "/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
 
 need=()
@@ -60,3 +62,10 @@ if ! listening 389; then
     /usr/sbin/slapd -f "$RUN/ldap/slapd.conf" -h "ldap://127.0.0.1:389/"
     for _ in $(seq 50); do listening 389 && break; sleep 0.1; done
 fi
+
+# Licence server stand-in: refuses every request.
+if ! listening "$LICENSEPORT"; then
+    nohup /usr/bin/python3 "$ROOT/stubs/LicenseServer/license_server.py" "$LICENSEPORT" > /dev/null 2>&1 &
+    for _ in $(seq 50); do listening "$LICENSEPORT" && break; sleep 0.1; done
+fi
+export LicenseServer__Address="http://127.0.0.1:$LICENSEPORT/"
