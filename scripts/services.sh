@@ -4,6 +4,7 @@
 #   PostgreSQL  127.0.0.1:${PGPORT:-55432}, user postgres (trust), database zalmezo, data in /tmp
 #   SMTP        127.0.0.1:${SMTPPORT:-2525} (aiosmtpd), every mail it gets saved in /tmp/zalmezo-mail-2525 (a maildir)
 #   Licence     127.0.0.1:${LICENSEPORT:-5081} (stubs/LicenseServer, refuses every request)
+#   SMS         127.0.0.1:${SMSPORT:-5082} (stubs/SmsGateway), every message it gets recorded in /tmp/zalmezo-sms-5082.jsonl
 #   Directory   127.0.0.1:389 (slapd, the Active Directory stand-in of stubs/Directory), data in .run/ldap
 # Sourcing it exports the settings that point the programs at them. Running it again reuses
 # servers that are still up.
@@ -14,6 +15,7 @@ mkdir -p "$RUN"
 export PGPORT="${PGPORT:-55432}"
 export SMTPPORT="${SMTPPORT:-2525}"
 export LICENSEPORT="${LICENSEPORT:-5081}"
+export SMSPORT="${SMSPORT:-5082}"
 listening() { (echo > "/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
 
 need=()
@@ -69,3 +71,10 @@ if ! listening "$LICENSEPORT"; then
     for _ in $(seq 50); do listening "$LICENSEPORT" && break; sleep 0.1; done
 fi
 export LicenseServer__Address="http://127.0.0.1:$LICENSEPORT/"
+
+# SMS gateway stand-in: records every message it is sent.
+export ZALMEZO_SMS_LOG="/tmp/zalmezo-sms-$SMSPORT.jsonl"
+if ! listening "$SMSPORT"; then
+    nohup /usr/bin/python3 "$ROOT/stubs/SmsGateway/sms_gateway.py" "$SMSPORT" "$ZALMEZO_SMS_LOG" > /dev/null 2>&1 &
+    for _ in $(seq 50); do listening "$SMSPORT" && break; sleep 0.1; done
+fi

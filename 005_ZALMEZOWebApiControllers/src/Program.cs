@@ -78,7 +78,9 @@ services.AddScoped<IReleaseNotesService<ResultItem>, ReleaseNotesService>();
 services.AddScoped<IDeviceService<ResultItem>, DeviceService>();
 services.AddScoped<IEventLogsService<ResultItem>, EventLogsService>();
 services.AddScoped<ISmsPassService<t_SmsPassDto>, SmsPassService>();
-services.AddControllersWithViews();
+// JSON as the services read and write it (Newtonsoft), so settings held as plain objects keep
+// their shape.
+services.AddControllersWithViews().AddNewtonsoftJson();
 
 #endregion
 

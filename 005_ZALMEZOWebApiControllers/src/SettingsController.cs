@@ -234,8 +234,8 @@ namespace ZALMEZO.Web.Api.Controllers
             {
                 MobileNumbers = new List<string>() { smsTestItem.PhoneNumber },
                 SMSProviderJson = body,
-                MessageContent = smsTestItem.BaseSettings.smsProvider.RequestBody
-                
+                MessageContent = smsTestItem.BaseSettings.smsProvider.RequestBody,
+                ProviderEnum = smsTestItem.BaseSettings.smsProviderEnum
             };
 
             ResultItem result = await settingsService.SendTestSMS(smsTestItem.TestMessage, model);

@@ -42,13 +42,18 @@ public class ApiFixture : WebApplicationFactory<Program>
     /// <summary>
     /// Removes the stored rows of a setting, so a test starts without it.
     /// </summary>
-    public void DeleteSetting(Guid settingsGuid)
+    public void DeleteSetting(Guid settingsGuid) => Execute("DELETE FROM \"t_Settings\" WHERE \"SettingsGUID\" = @value", settingsGuid);
+
+    /// <summary>
+    /// Runs a statement on the program's database, with one value as @value.
+    /// </summary>
+    public void Execute(string sql, object value)
     {
         using var db = new NpgsqlConnection(connection);
         db.Open();
-        using var delete = new NpgsqlCommand("DELETE FROM \"t_Settings\" WHERE \"SettingsGUID\" = @guid", db);
-        delete.Parameters.AddWithValue("guid", settingsGuid);
-        delete.ExecuteNonQuery();
+        using var command = new NpgsqlCommand(sql, db);
+        command.Parameters.AddWithValue("value", value);
+        command.ExecuteNonQuery();
     }
 
     protected override void ConfigureWebHost(IWebHostBuilder builder)

@@ -92,7 +92,7 @@ public class ApiTests(ApiFixture api)
 
         Assert.Equal("GET OK! Params: x", (await Get(client, "Settings/TestGet?param=x")).GetProperty("message").GetString());
         Assert.Equal("POST OK!", (await Body(await client.PostAsync("api/zalmezo/Settings/TestPost", null))).GetProperty("message").GetString());
-        Assert.Contains("\"a\":1", (await Post(client, "Settings/TestPostWithBody", new { a = 1 })).GetProperty("message").GetString());
+        Assert.Matches("POST OK! Params: \\{\\s*\"a\": 1\\s*\\}", (await Post(client, "Settings/TestPostWithBody", new { a = 1 })).GetProperty("message").GetString());
     }
 
     [Fact]
