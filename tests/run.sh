@@ -1,7 +1,12 @@
 #!/usr/bin/env bash
 # The README's test command: installs and starts what the tests need, builds the solution and runs
-# every test on a clean checkout.
+# every test on a clean checkout, then runs 007's example under Mono (it fails on a wrong result).
 set -euo pipefail
 cd "$(dirname "$0")/.."
 source scripts/services.sh
+command -v mono >/dev/null || DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-runtime libmono-system-runtime-serialization4.0-cil \
+    libmono-system-xml-linq4.0-cil libmono-system-data4.0-cil libmono-microsoft-csharp4.0-cil libmono-system-numerics4.0-cil \
+    libmono-system-componentmodel-dataannotations4.0-cil >/dev/null
 dotnet test Backend.sln "$@"
+echo "007 ZENRILIO's Windows jobs under Mono:"
+mono 007_ZENRILIO/example/bin/Debug/net48/ZENRILIO.Example.exe

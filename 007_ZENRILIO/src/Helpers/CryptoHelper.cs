@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using ZENRILIO.Generics;
@@ -22,8 +23,17 @@ namespace ZENRILIO.Helpers
             if (sharedSecret == null)
                 throw new ArgumentNullException(nameof(sharedSecret));
 
-            var keys = Rfc2898DeriveBytes.Pbkdf2(sharedSecret, _salt, _iterations, HashAlgorithmName.SHA256, 64);
-            return (keys[..32], keys[32..]);
+            using (var pbkdf2 = new Rfc2898DeriveBytes(sharedSecret, _salt, _iterations, HashAlgorithmName.SHA256))
+            {
+                var keys = pbkdf2.GetBytes(64);
+                return (keys.Take(32).ToArray(), keys.Skip(32).ToArray());
+            }
+        }
+
+        private static byte[] Mac(byte[] key, byte[] data)
+        {
+            using (var hmac = new HMACSHA256(key))
+                return hmac.ComputeHash(data);
         }
 
         public string EncryptStringAES(string plainText, string sharedSecret)
@@ -31,20 +41,22 @@ namespace ZENRILIO.Helpers
             if (string.IsNullOrEmpty(plainText))
                 throw new ArgumentNullException(nameof(plainText));
 
-            var (aesKey, macKey) = DeriveKeys(sharedSecret);
+            var keys = DeriveKeys(sharedSecret);
             using (var aes = Aes.Create())
             {
-                aes.Key = aesKey;
+                aes.Key = keys.AesKey;
                 aes.GenerateIV();
                 using (var output = new MemoryStream())
                 {
                     output.Write(aes.IV, 0, aes.IV.Length);
-                    using (var crypto = new CryptoStream(output, aes.CreateEncryptor(), CryptoStreamMode.Write, leaveOpen: true))
+                    using (var encryptor = aes.CreateEncryptor())
                     {
                         var bytes = Encoding.UTF8.GetBytes(plainText);
-                        crypto.Write(bytes, 0, bytes.Length);
+                        var cipher = encryptor.TransformFinalBlock(bytes, 0, bytes.Length);
+                        output.Write(cipher, 0, cipher.Length);
                     }
-                    output.Write(HMACSHA256.HashData(macKey, output.ToArray()));
+                    var mac = Mac(keys.MacKey, output.ToArray());
+                    output.Write(mac, 0, mac.Length);
                     return Convert.ToBase64String(output.ToArray());
                 }
             }
@@ -60,19 +72,24 @@ namespace ZENRILIO.Helpers
                 throw new ArgumentNullException(nameof(cipherText));
 
             var bytes = Convert.FromBase64String(cipherText);
-            var (aesKey, macKey) = DeriveKeys(sharedSecret);
+            var keys = DeriveKeys(sharedSecret);
             using (var aes = Aes.Create())
             {
                 var ivSize = aes.BlockSize / 8;
                 if (bytes.Length <= ivSize + _macSize)
                     throw new CryptographicException("Cipher text is too short.");
 
-                var body = bytes[..^_macSize];
-                if (!CryptographicOperations.FixedTimeEquals(HMACSHA256.HashData(macKey, body), bytes[^_macSize..]))
+                var body = bytes.Take(bytes.Length - _macSize).ToArray();
+                var expected = Mac(keys.MacKey, body);
+                // Compared in full whatever the first difference, so the time tells nothing.
+                var difference = 0;
+                for (var i = 0; i < _macSize; i++)
+                    difference |= expected[i] ^ bytes[body.Length + i];
+                if (difference != 0)
                     throw new CryptographicException("The text was not encrypted with this secret.");
 
-                aes.Key = aesKey;
-                aes.IV = body[..ivSize];
+                aes.Key = keys.AesKey;
+                aes.IV = body.Take(ivSize).ToArray();
                 using (var decryptor = aes.CreateDecryptor())
                 {
                     var plain = decryptor.TransformFinalBlock(body, ivSize, body.Length - ivSize);

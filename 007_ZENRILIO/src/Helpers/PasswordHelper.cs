@@ -1,5 +1,4 @@
 using System;
-using System.Security.Cryptography;
 using System.Text;
 using ZENRILIO.Generics;
 
@@ -8,6 +7,7 @@ namespace ZENRILIO.Helpers
     public class PasswordHelper : Singleton<PasswordHelper>
     {
         private const string _fillChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz";
+        private readonly Random _random = new Random();
 
         /// <summary>
         /// The header that FileExtensions.ToEncryptFile writes before the cipher text and
@@ -33,14 +33,14 @@ namespace ZENRILIO.Helpers
             return pattern.ToString();
         }
 
-        private static void AppendSkip(StringBuilder pattern)
+        private void AppendSkip(StringBuilder pattern)
         {
-            var skip = RandomNumberGenerator.GetInt32(1, 10);
+            var skip = _random.Next(1, 10);
             pattern.Append(skip);
             AppendFill(pattern, skip);
         }
 
-        private static void AppendSpread(StringBuilder pattern, string value)
+        private void AppendSpread(StringBuilder pattern, string value)
         {
             pattern.Append(value.Length);
             foreach (var c in value)
@@ -50,10 +50,10 @@ namespace ZENRILIO.Helpers
             }
         }
 
-        private static void AppendFill(StringBuilder pattern, int count)
+        private void AppendFill(StringBuilder pattern, int count)
         {
             for (int i = 0; i < count; i++)
-                pattern.Append(_fillChars[RandomNumberGenerator.GetInt32(_fillChars.Length)]);
+                pattern.Append(_fillChars[_random.Next(_fillChars.Length)]);
         }
     }
 }
