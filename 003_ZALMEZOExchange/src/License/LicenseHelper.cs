@@ -1,8 +1,7 @@
 using System;
-using System.Net;
-using System.Net.Http;
-using System.Net.Http.Json;
 using System.Text.Json;
+using ZALMEZO.Exchange.Extensions;
+using ZALMEZO.Exchange.Helpers;
 using System.Threading.Tasks;
 using ZALMEZO.Common.Items;
 using ZALMEZO.Exchange.Generic;
@@ -15,8 +14,6 @@ namespace ZALMEZO.Exchange.License
     /// </summary>
     public class LicenseHelper : Singleton<LicenseHelper>
     {
-        private static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
-
         public string ServerAddress { get; set; } = "http://127.0.0.1:5081/";
 
         /// <summary>
@@ -41,36 +38,27 @@ namespace ZALMEZO.Exchange.License
         /// </summary>
         private async Task<ResultItem> PostAsync(string path, object body)
         {
+            var response = await HttpHelper.Instance.Post(new Uri(new Uri(ServerAddress), path).ToString(), body.Serialize());
+            string data = null, message = response.Message, processCode = response.IsOk ? "" : "-1";
             try
             {
-                using var response = await _client.PostAsJsonAsync(new Uri(new Uri(ServerAddress), path), body);
-                var text = await response.Content.ReadAsStringAsync();
-                string data = null, message = null, processCode = null;
-                try
+                using var json = JsonDocument.Parse((string)response.Data ?? "");
+                foreach (var property in json.RootElement.EnumerateObject())
                 {
-                    using var json = JsonDocument.Parse(text);
-                    foreach (var property in json.RootElement.EnumerateObject())
+                    var value = property.Value.ValueKind == JsonValueKind.String ? property.Value.GetString() : property.Value.GetRawText();
+                    switch (property.Name.ToLowerInvariant())
                     {
-                        var value = property.Value.ValueKind == JsonValueKind.String ? property.Value.GetString() : property.Value.GetRawText();
-                        switch (property.Name.ToLowerInvariant())
-                        {
-                            case "data": data = value; break;
-                            case "message": message = value; break;
-                            case "processcode": processCode = value; break;
-                        }
+                        case "data": data = value; break;
+                        case "message": message = value; break;
+                        case "processcode": processCode = value; break;
                     }
                 }
-                catch (JsonException)
-                {
-                    message = text;
-                }
-
-                return new ResultItem(response.IsSuccessStatusCode, response.IsSuccessStatusCode ? data : null, message ?? response.ReasonPhrase, response.StatusCode, processCode ?? (response.IsSuccessStatusCode ? "" : "-1"));
             }
-            catch (Exception ex)
+            catch (JsonException)
             {
-                return new ResultItem(false, null, ex.Message, HttpStatusCode.ServiceUnavailable, "-1");
             }
+
+            return new ResultItem(response.IsOk, response.IsOk ? data : null, message, response.StatusCode, processCode);
         }
     }
 }
