@@ -1,4 +1,3 @@
-using Newtonsoft.Json;
 using ZENRILIO.Generics;
 using ZENRILIO.Helpers;
 
@@ -12,7 +11,7 @@ namespace ZALMEZO.Exchange.Extensions
     {
         public static T Deserialize<T>(this string json)
         {
-            return string.IsNullOrEmpty(json) ? default : JsonConvert.DeserializeObject<T>(json);
+            return string.IsNullOrEmpty(json) ? default : Singleton<JsonHelper>.Instance.DeserializeObject<T>(json);
         }
 
         /// <summary>
@@ -26,7 +25,7 @@ namespace ZALMEZO.Exchange.Extensions
 
         public static string Serialize(this object value)
         {
-            return JsonConvert.SerializeObject(value);
+            return Singleton<JsonHelper>.Instance.SerializeObject(value);
         }
     }
 }

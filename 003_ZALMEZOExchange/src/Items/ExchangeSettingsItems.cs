@@ -15,14 +15,10 @@ namespace ZALMEZO.Exchange.Items
     }
 
     /// <summary>
-    /// The Exchange management endpoint; the same JSON as ExchangeLoginItem.
+    /// The stored Exchange connection: an ExchangeLoginItem under the settings' name.
     /// </summary>
-    public class ExchangeConnectionSettingsDto
+    public class ExchangeConnectionSettingsDto : ExchangeLoginItem
     {
-        public string UserName { get; set; }
-        public string Password { get; set; }
-        public string ExchangeUrl { get; set; }
-        public int AuthenticationType { get; set; }
     }
 
     /// <summary>
