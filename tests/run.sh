@@ -4,6 +4,8 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 source scripts/services.sh
+# faketime sets the Windows service's clock in its schedule test.
+command -v faketime >/dev/null || DEBIAN_FRONTEND=noninteractive apt-get install -y -qq faketime >/dev/null
 command -v mono >/dev/null || DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-runtime libmono-system-runtime-serialization4.0-cil \
     libmono-system-xml-linq4.0-cil libmono-system-data4.0-cil libmono-microsoft-csharp4.0-cil libmono-system-numerics4.0-cil \
     libmono-system-componentmodel-dataannotations4.0-cil >/dev/null
