@@ -91,6 +91,12 @@ public class ApiFixture : WebApplicationFactory<Program>
         return (await new ZALMEZO.Services.Services.TokenService().GetTokenAsync(user)).TokenHandler;
     }
 
+    public static async Task<JsonElement> Body(HttpResponseMessage response) => await response.Content.ReadFromJsonAsync<JsonElement>();
+
+    public static async Task<JsonElement> Post(HttpClient client, string path, object body) => await Body(await client.PostAsJsonAsync("api/zalmezo/" + path, body));
+
+    public static async Task<JsonElement> Get(HttpClient client, string path) => await Body(await client.GetAsync("api/zalmezo/" + path));
+
     /// <summary>
     /// The mails the SMTP server of tests/run.sh has received (the maildir ZALMEZO_MAIL_DIR).
     /// </summary>

@@ -11,6 +11,7 @@ using ZALMEZO.Common.Constants;
 using ZALMEZO.Common.Items;
 using ZALMEZO.Services.Services;
 using ZENRILIO.Extensions;
+using static ZALMEZO.Tests.ApiFixture;
 
 namespace ZALMEZO.Tests;
 
@@ -20,11 +21,8 @@ namespace ZALMEZO.Tests;
 [Collection("api")]
 public class ApiTests(ApiFixture api)
 {
-    static async Task<JsonElement> Body(HttpResponseMessage response) => await response.Content.ReadFromJsonAsync<JsonElement>();
 
-    static async Task<JsonElement> Post(HttpClient client, string path, object body) => await Body(await client.PostAsJsonAsync("api/zalmezo/" + path, body));
 
-    static async Task<JsonElement> Get(HttpClient client, string path) => await Body(await client.GetAsync("api/zalmezo/" + path));
 
     static object Setting(Guid guid, string name, object json) => new { settingsGUID = guid, settingsName = name, groupType = 3, json = JsonSerializer.Serialize(json), isEnabled = 1, createdAt = DateTime.Now };
 

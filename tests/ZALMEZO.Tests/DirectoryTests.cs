@@ -19,6 +19,7 @@ using ZENRILIO.Base;
 using ZENRILIO.Extensions;
 using ZENRILIO.Helpers;
 using ZENRILIO.Items;
+using static ZALMEZO.Tests.ApiFixture;
 
 namespace ZALMEZO.Tests;
 
@@ -36,7 +37,6 @@ public class DirectoryTests(ApiFixture api)
 
     static t_DomainsDto Clear() => new() { IsEnabled = 1, MobileAttribute = "mobile", CreatedAt = DateTime.Now, ObjectGUID = Domain, FQDN = "127.0.0.1", Port = 389, UserName = "svc-zalmezo", Password = "Svc-Pass1", AdAuthentication = 1, NetBIOS = "CORP", ObjectSID = "S-1-5-21-1111111111-2222222222-3333333333" };
 
-    static async Task<JsonElement> Post(HttpClient client, string path, object body) => await (await client.PostAsJsonAsync("api/zalmezo/" + path, body)).Content.ReadFromJsonAsync<JsonElement>();
 
     static async Task<JsonElement> Login(HttpClient client, string user, string password) => await Post(client, "Login/LoginZALMEZO", new { username = user, password, domain = Domain });
 

@@ -13,6 +13,7 @@ using ZALMEZO.Exchange.CommonConstants;
 using ZALMEZO.Exchange.Workers;
 using ZALMEZO.Services.Services;
 using ZALMEZO.WindowsService;
+using static ZALMEZO.Tests.ApiFixture;
 
 namespace ZALMEZO.Tests;
 
@@ -56,9 +57,7 @@ public class ExchangeApiTests : IDisposable
         return root;
     }
 
-    static async Task<JsonElement> Post(HttpClient client, string path, object body) => await (await client.PostAsJsonAsync("api/zalmezo/" + path, body)).Content.ReadFromJsonAsync<JsonElement>();
 
-    static async Task<JsonElement> Get(HttpClient client, string path) => await client.GetFromJsonAsync<JsonElement>("api/zalmezo/" + path);
 
     static bool IsOk(JsonElement result) => result.GetProperty("isOk").GetBoolean();
 

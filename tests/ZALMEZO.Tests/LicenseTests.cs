@@ -10,6 +10,7 @@ using Microsoft.Extensions.DependencyInjection;
 using ZALMEZO.Common.Constants;
 using ZALMEZO.Common.Items;
 using ZALMEZO.Services.Interfaces;
+using static ZALMEZO.Tests.ApiFixture;
 
 namespace ZALMEZO.Tests;
 
@@ -19,7 +20,6 @@ namespace ZALMEZO.Tests;
 [Collection("api")]
 public class LicenseTests(ApiFixture api)
 {
-    static async Task<JsonElement> Body(HttpResponseMessage response) => await response.Content.ReadFromJsonAsync<JsonElement>();
 
     [Fact]
     public async Task OnlineLicenseLogin_IsRefusedByTheLicenceServer_AndTheAnswerSaysSo()

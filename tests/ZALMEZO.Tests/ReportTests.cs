@@ -10,6 +10,7 @@ using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 using ZALMEZO.Common.Constants;
+using static ZALMEZO.Tests.ApiFixture;
 
 namespace ZALMEZO.Tests;
 
@@ -30,7 +31,6 @@ public class ReportTests(ApiFixture api)
         return new MultipartFormDataContent { { file, "reportWithFormFileDto", name } };
     }
 
-    static async Task<JsonElement> Body(HttpResponseMessage response) => await response.Content.ReadFromJsonAsync<JsonElement>();
 
     [Fact]
     public async Task SendTestEmail_TheMailArrivesWithTheSubjectAndText()

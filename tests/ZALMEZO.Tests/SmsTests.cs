@@ -7,6 +7,7 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using static ZALMEZO.Tests.ApiFixture;
 
 namespace ZALMEZO.Tests;
 
@@ -33,7 +34,6 @@ public class SmsTests(ApiFixture api)
         .Select(l => JsonDocument.Parse(l).RootElement.GetProperty("body").GetString())
         .Where(b => b.Contains($"\"to\":\"{phone}\"")).Select(b => JsonDocument.Parse(b).RootElement.GetProperty("text").GetString()).ToArray();
 
-    static async Task<JsonElement> Post(HttpClient client, string path, object body) => await (await client.PostAsJsonAsync("api/zalmezo/" + path, body)).Content.ReadFromJsonAsync<JsonElement>();
 
     [Fact]
     public async Task SmsSettingUpdate_StoresTheProvider_ThatSmsSettingGetGivesBack_AndSmsTypeNamesItsFields()
