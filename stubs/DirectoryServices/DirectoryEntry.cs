@@ -123,6 +123,8 @@ namespace System.DirectoryServices
             filter = Regex.Replace(filter, @"\(objectCategory=user\)", "(objectCategory=person)", RegexOptions.IgnoreCase);
             // AD also takes a SID in its S-1-... form in a filter.
             filter = Regex.Replace(filter, @"\(objectSid=(S-1-[0-9-]+)\)", m => $"(objectSid={string.Concat(SidBytes(m.Groups[1].Value).Select(b => $"\\{b:x2}"))})", RegexOptions.IgnoreCase);
+            // AD reads a value of only wildcards, such as (sAMAccountName=**), as "any value"; slapd refuses it.
+            filter = Regex.Replace(filter, @"\(([\w-]+)=\*+\)", "($1=*)");
             using var connection = Connect();
             var request = new SearchRequest(baseDn, filter, scope, attributes.Length == 0 ? null : attributes) { SizeLimit = sizeLimit };
             try

@@ -75,15 +75,6 @@ public class ApiTests(ApiFixture api)
     }
 
     [Fact]
-    public async Task RemoveCacheZALMEZO_AnswersASignedInUser()
-    {
-        var response = await (await api.RootClient()).PostAsync("api/zalmezo/Login/RemoveCacheZALMEZO", null);
-
-        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-        Assert.True((await Body(response)).GetProperty("isOk").GetBoolean());
-    }
-
-    [Fact]
     public async Task TestGetTestPostAndTestPostWithBody_EchoTheirInput()
     {
         var client = api.Client();

@@ -40,17 +40,23 @@ public class DirectoryTests(ApiFixture api)
 
     static async Task<JsonElement> Login(HttpClient client, string user, string password) => await Post(client, "Login/LoginZALMEZO", new { username = user, password, domain = Domain });
 
+    static LoginUserGroupItem User(Guid role, string samAccountName)
+    {
+        var user = new LoginUserGroupItem();
+        user.User.SamAccountName = samAccountName;
+        user.User.UserPrincipalName = samAccountName + "@corp.example";
+        user.DomainObjectGuid = Domain;
+        user.Roles.Add(new RoleGuidItem { RoleGuid = role });
+        return user;
+    }
+
     /// <summary>
     /// Calls made through the program's DI, inside a request of a signed-in user with this role.
     /// </summary>
-    T Service<T>(IServiceScope scope, Guid role)
+    T Service<T>(IServiceScope scope, Guid role, string samAccountName = "admin")
     {
-        var user = new LoginUserGroupItem();
-        user.User.SamAccountName = "admin";
-        user.DomainObjectGuid = Domain;
-        user.Roles.Add(new RoleGuidItem { RoleGuid = role });
         var context = new DefaultHttpContext();
-        context.Items["LoginUserGroupItem"] = user;
+        context.Items["LoginUserGroupItem"] = User(role, samAccountName);
         scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = context;
         return scope.ServiceProvider.GetRequiredService<T>();
     }
@@ -78,6 +84,8 @@ public class DirectoryTests(ApiFixture api)
     public async Task RolesMap_GetUsersByDomain_AddUserAndRoleMap_GetRoleMapsByRoleGuid_DeleteAll_AndGetOUList()
     {
         var root = await api.RootClient();
+        var everyone = await Post(root, "RolesMap/GetUsersByDomain", new { samAccountName = "", domain = new { objectGUID = Domain, fqdn = "x", objectSID = "x", port = 389, createdAt = DateTime.Now } });
+        Assert.Equal(new[] { "Mobile Admins", "Report Readers", "ayse", "mehmet", "svc-zalmezo" }, everyone.GetProperty("data").EnumerateArray().Select(x => x.GetProperty("samAccountName").GetString()).OrderBy(x => x, StringComparer.Ordinal));
         var found = await Post(root, "RolesMap/GetUsersByDomain", new { samAccountName = "meh", domain = new { objectGUID = Domain, fqdn = "x", objectSID = "x", port = 389, createdAt = DateTime.Now } });
         var mehmet = Assert.Single(found.GetProperty("data").EnumerateArray());
         Assert.Equal("cn=Mehmet Kaya,ou=IT,dc=corp,dc=example", mehmet.GetProperty("distinguishedName").GetString());
@@ -94,6 +102,20 @@ public class DirectoryTests(ApiFixture api)
         Assert.True((await Post(root, "RolesMap/DeleteAll", new[] { map.GetProperty("id").GetInt64() })).GetProperty("isOk").GetBoolean());
         maps = (await root.GetFromJsonAsync<JsonElement>($"api/zalmezo/RolesMap/GetRoleMapsByRoleGuid?roleGuid={ScopeConstants.RoleAdministrators}")).GetProperty("data");
         Assert.DoesNotContain(maps.EnumerateArray(), m => m.GetProperty("id").GetInt64() == map.GetProperty("id").GetInt64());
+    }
+
+    [Fact]
+    public async Task RemoveCacheZALMEZO_RemovesTheEntryThatDomainServiceAddSetForTheSignedInDirectoryUser()
+    {
+        var client = api.Client();
+        IDomainService<t_DomainsDto> Domains() => Service<IDomainService<t_DomainsDto>>(api.Services.CreateScope(), ScopeConstants.RoleAdministrators, "ayse");
+        Assert.True((await Domains().DeleteById(Domain.ToString())).IsOk);
+        Assert.Equal(Domain, (Guid)(await Domains().Add(Clear())).Data);
+
+        client.DefaultRequestHeaders.Authorization = new("Bearer", (await new ZALMEZO.Services.Services.TokenService().GetTokenAsync(User(ScopeConstants.RoleAdministrators, "ayse"))).TokenHandler);
+        async Task<int> Remove() => (await Body(await client.PostAsync("api/zalmezo/Login/RemoveCacheZALMEZO", null))).GetProperty("statusCode").GetInt32();
+        Assert.Equal(200, await Remove());
+        Assert.Equal(400, await Remove());
     }
 
     [Fact]

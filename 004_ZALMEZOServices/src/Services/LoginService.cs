@@ -278,7 +278,7 @@ namespace ZALMEZO.Services.Services
         {
             try
             {
-                string oUserInfo = ZALMEZO.Data.Helpers.SessionHelper.GetUser().User.UserPrincipalName;
+                string oUserInfo = ZALMEZO.Data.Helpers.SessionHelper.GetUser().User.SamAccountName;
                 if (oUserInfo == null)
                 {
                     return new ResultItem(true, null,null);
