@@ -1,53 +1,82 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
-using System.Reflection;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 using ZALMEZO.Common.Constants;
 using ZALMEZO.Common.Items;
-using ZALMEZO.Exchange.CommonConstants;
-using ZALMEZO.Exchange.Workers;
 using ZALMEZO.Services.Services;
-using ZALMEZO.WindowsService;
 using static ZALMEZO.Tests.ApiFixture;
 
 namespace ZALMEZO.Tests;
 
 /// <summary>
-/// The Exchange jobs over HTTP through the real Program, over the real pipe to a pipe server
-/// running ServiceEntry's callback, with the Exchange server stand-in behind it.
+/// The built Windows service started as the program starts (Main, ServiceBase.Run of the service
+/// control stand-in, OnStart's pipe server), with its own TMPDIR, services folder and Exchange
+/// store. This test process takes the same TMPDIR and services folder, so the API finds its pipe
+/// and its record there.
 /// </summary>
-[Collection("api")]
-public class ExchangeApiTests : IDisposable
+public class WindowsServiceFixture : IDisposable
 {
-    static readonly string ServicesDir = Path.Combine(Path.GetTempPath(), $"zalmezo-services-tests-{Environment.ProcessId}");
-    static readonly Lazy<bool> pipe = new(() =>
-    {
-        var callback = typeof(ServiceEntry).GetMethod("MessageReceivedCallback", BindingFlags.Instance | BindingFlags.NonPublic)!;
-        var entry = new ServiceEntry();
-        new PipelineServerWorker(new WorkerParameterItem(MessageReceivedCallback: m => callback.Invoke(entry, new[] { m })), Statics.PipelineGuidStr).StartOperation(false);
-        return true;
-    });
-    readonly ApiFixture api;
-    readonly string store = Path.Combine(Path.GetTempPath(), $"exchange-api-{Guid.NewGuid()}.json");
-    readonly string record = Path.Combine(ServicesDir, "Service1.service");
+    readonly string folder = Directory.CreateTempSubdirectory("zalmezo-exchange-service-").FullName;
+    Process service;
 
-    public ExchangeApiTests(ApiFixture api)
+    public WindowsServiceFixture()
     {
-        this.api = api;
-        _ = pipe.Value;
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "exchange-store.sample.json"), store);
-        Environment.SetEnvironmentVariable("ZALMEZO_EXCHANGE_STORE", store);
-        Environment.SetEnvironmentVariable("ZALMEZO_SERVICES_DIR", ServicesDir);
-        Directory.CreateDirectory(ServicesDir);
-        File.WriteAllText(record, Environment.ProcessId.ToString());
+        Environment.SetEnvironmentVariable("TMPDIR", folder);
+        Environment.SetEnvironmentVariable("ZALMEZO_SERVICES_DIR", folder);
+        Start();
     }
 
-    public void Dispose() => File.Delete(store);
+    public string Store => Path.Combine(folder, "exchange-store.json");
+
+    /// <summary>
+    /// Starts the service and waits for the record that ServiceBase.Run writes after OnStart.
+    /// </summary>
+    public void Start()
+    {
+        var record = Path.Combine(folder, "Service1.service");
+        File.Delete(record);
+        var start = new ProcessStartInfo("dotnet", "ZALMEZO.WindowsService.dll") { WorkingDirectory = ServiceScheduleTests.ServiceBuild };
+        start.Environment["ZALMEZO_EXCHANGE_STORE"] = Store;
+        service = Process.Start(start);
+        for (var waited = 0; !File.Exists(record); waited += 100)
+        {
+            Assert.False(service.HasExited || waited > 60000, "The Windows service did not start");
+            Thread.Sleep(100);
+        }
+    }
+
+    public void Stop()
+    {
+        service.Kill(true);
+        service.WaitForExit();
+    }
+
+    public void Dispose() => Stop();
+}
+
+/// <summary>
+/// The Exchange jobs over HTTP through the real Program, over the pipe to the real Windows service,
+/// with the Exchange server stand-in behind it on a store each test writes.
+/// </summary>
+[Collection("api")]
+public class ExchangeApiTests : IClassFixture<WindowsServiceFixture>
+{
+    readonly ApiFixture api;
+    readonly WindowsServiceFixture service;
+
+    public ExchangeApiTests(ApiFixture api, WindowsServiceFixture service)
+    {
+        this.api = api;
+        this.service = service;
+        ExchangeHelperTests.WriteStore(service.Store);
+    }
 
     async Task<HttpClient> Root()
     {
@@ -61,7 +90,7 @@ public class ExchangeApiTests : IDisposable
 
     static bool IsOk(JsonElement result) => result.GetProperty("isOk").GetBoolean();
 
-    JsonElement Store() => JsonDocument.Parse(File.ReadAllText(store)).RootElement;
+    JsonElement Store() => JsonDocument.Parse(File.ReadAllText(service.Store)).RootElement;
 
     [Fact]
     public async Task CheckConnection_AcceptsTheStoresCredential_AndRefusesAnother_BothLogged()
@@ -94,7 +123,7 @@ public class ExchangeApiTests : IDisposable
     {
         var devices = await Post(await Root(), "Exchange/GetDevices", new { deviceModel = "iP", deviceAccessState = "Allowed" });
 
-        Assert.Equal(new[] { "IPHONE1" }, devices.GetProperty("data").EnumerateArray().Select(x => x.GetProperty("deviceId").GetString()));
+        Assert.Equal(new[] { "IPHONE1", "IPAD1" }, devices.GetProperty("data").EnumerateArray().Select(x => x.GetProperty("deviceId").GetString()));
     }
 
     [Fact]
@@ -123,6 +152,7 @@ public class ExchangeApiTests : IDisposable
 
         Assert.True(IsOk(await Post(client, "Exchange/RemoveSingleDevice", new { objectGUID = "22222222-2222-2222-2222-222222222222" })));
         Assert.DoesNotContain(Store().GetProperty("Devices").EnumerateArray(), x => x.GetProperty("DeviceId").GetString() == "PIXEL1");
+        Assert.Empty(Store().GetProperty("Mailboxes")[0].GetProperty("ActiveSyncBlockedDeviceIDs").EnumerateArray());
     }
 
     [Fact]
@@ -130,8 +160,8 @@ public class ExchangeApiTests : IDisposable
     {
         var root = await Root();
 
-        Assert.Equal("1 items removed", (await Post(root, "Exchange/RemoveOldDevices", new { month = 6 })).GetProperty("message").GetString());
-        var applied = await Post(root, "Settings/ExchangeSettingsOldDeviceDeleteApply", new { settingsGUID = GuidConstants.ExchangeDeleteOldDevicesSettingsGuid, settingsName = "x", groupType = 3, isEnabled = 1, createdAt = DateTime.Now, json = "{\"Month\":6}" });
+        Assert.Equal("1 items removed", (await Post(root, "Exchange/RemoveOldDevices", new { month = 3 })).GetProperty("message").GetString());
+        var applied = await Post(root, "Settings/ExchangeSettingsOldDeviceDeleteApply", new { settingsGUID = GuidConstants.ExchangeDeleteOldDevicesSettingsGuid, settingsName = "x", groupType = 3, isEnabled = 1, createdAt = DateTime.Now, json = "{\"Month\":3}" });
         Assert.Equal("0 items removed", applied.GetProperty("message").GetString());
         Assert.Equal(new[] { "PIXEL1", "IPAD1" }, Store().GetProperty("Devices").EnumerateArray().Select(x => x.GetProperty("DeviceId").GetString()));
     }
@@ -144,9 +174,16 @@ public class ExchangeApiTests : IDisposable
             json = JsonSerializer.Serialize(new { UserName = "admin@corp.example", Password = "Exch-Pass1", ExchangeUrl = "https://mail.corp.example/PowerShell/" }) };
         Assert.True(IsOk(await Post(root, "Settings/ExchangeSettingsTestConnection", settings)));
 
-        File.WriteAllText(record, "999999999");
-        var stopped = await Post(root, "Settings/ExchangeSettingsTestConnection", settings);
-        Assert.Equal("Service1 is not running", stopped.GetProperty("message").GetString());
-        Assert.Equal("Service1 is not running", (await Get(root, "Exchange/GetActiveSyncOrganizationSettings")).GetProperty("message").GetString());
+        service.Stop();
+        try
+        {
+            var stopped = await Post(root, "Settings/ExchangeSettingsTestConnection", settings);
+            Assert.Equal("Service1 is not running", stopped.GetProperty("message").GetString());
+            Assert.Equal("Service1 is not running", (await Get(root, "Exchange/GetActiveSyncOrganizationSettings")).GetProperty("message").GetString());
+        }
+        finally
+        {
+            service.Start();
+        }
     }
 }

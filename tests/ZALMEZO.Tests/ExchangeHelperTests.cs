@@ -9,16 +9,27 @@ using ZENRILIO.Extensions;
 namespace ZALMEZO.Tests;
 
 /// <summary>
-/// ExchangeHelper against the Exchange server stand-in, on a store each test writes.
+/// ExchangeHelper against the Exchange server stand-in, on a store each test writes: the branches
+/// that the Exchange jobs through the API (ExchangeApiTests) don't reach.
 /// </summary>
 public class ExchangeHelperTests : IDisposable
 {
     readonly string store = Path.Combine(Path.GetTempPath(), $"exchange-{Guid.NewGuid()}.json");
     const string Ayse = "corp.example/Users/ayse";
-    static readonly string Old = DateTime.Now.AddMonths(-6).ToString("s"), Recent = DateTime.Now.AddDays(-2).ToString("s");
 
     public ExchangeHelperTests()
     {
+        WriteStore(store);
+        Environment.SetEnvironmentVariable("ZALMEZO_EXCHANGE_STORE", store);
+    }
+
+    /// <summary>
+    /// A store whose sync dates are set from today: IPHONE1 synced only long ago, PIXEL1 first long
+    /// ago and last recently, IPAD1 only recently.
+    /// </summary>
+    internal static void WriteStore(string store)
+    {
+        string Old = DateTime.Now.AddMonths(-6).ToString("s"), Recent = DateTime.Now.AddDays(-2).ToString("s");
         File.WriteAllText(store, $$"""
         { "Credentials": [ { "UserName": "admin@corp.example", "Password": "Exch-Pass1" } ],
           "Devices": [
@@ -28,7 +39,6 @@ public class ExchangeHelperTests : IDisposable
           "Mailboxes": [ { "Identity": "{{Ayse}}", "ActiveSyncAllowedDeviceIDs": [ "IPHONE1", "IPAD1" ], "ActiveSyncBlockedDeviceIDs": [ "PIXEL1" ] } ],
           "OrganizationSettings": { "DefaultAccessLevel": "Allow", "UserMailInsert": "", "AdminMailRecipients": [] } }
         """);
-        Environment.SetEnvironmentVariable("ZALMEZO_EXCHANGE_STORE", store);
     }
 
     public void Dispose() => File.Delete(store);
@@ -50,27 +60,24 @@ public class ExchangeHelperTests : IDisposable
     JsonNode Store() => JsonNode.Parse(File.ReadAllText(store));
 
     [Fact]
-    public void CheckConnection_AcceptsTheStoredCredential_AndRefusesAWrongPassword()
+    public void WithoutASession_EveryJobAnswersSessionIsNull_AfterACheckWithoutSessionOrRemoveAllSessions()
     {
         var helper = new ExchangeHelper();
         Assert.True(helper.CheckConnection(Login("Exch-Pass1"), false).IsOk);
         Assert.Null(helper.session);
-
-        var refused = helper.CheckConnection(Login("wrong"), true);
-        Assert.False(refused.IsOk);
-        Assert.Contains("Access is denied", refused.Message);
         Assert.Equal("session is null", helper.GetMobileDevices(null).Message);
+
+        helper = Connected();
+        Assert.True(helper.RemoveAllSessions().IsOk);
+        Assert.Null(helper.session);
+        Assert.Equal("session is null", helper.GetActiveSyncOrganizationSettings().Message);
     }
 
     [Fact]
-    public void GetMobileDevices_ListsAll_OrThoseTheFilterAndResultSizeLeave()
+    public void GetMobileDevices_GivesNoMoreThanTheResultSize_AndProcessCodeMinusOneWhenNoneMatches()
     {
         var helper = Connected();
 
-        Assert.Equal(3, helper.GetMobileDevices(null).Data.Count);
-        var filtered = helper.GetMobileDevices(new ExchangeMobileDevicesSearchItem { DeviceModel = "iP", DeviceAccessState = "Allowed" }).Data;
-        Assert.Equal(new[] { "IPHONE1", "IPAD1" }, filtered.Select(x => x.DeviceId));
-        Assert.Equal(DateTime.Parse(Old), filtered[0].FirstSyncTime);
         Assert.Single(helper.GetMobileDevices(new ExchangeMobileDevicesSearchItem { ResultSize = 1 }).Data);
         var none = helper.GetMobileDevices(new ExchangeMobileDevicesSearchItem { DeviceId = "NOPE" });
         Assert.True(none.IsOk);
@@ -78,63 +85,23 @@ public class ExchangeHelperTests : IDisposable
     }
 
     [Fact]
-    public void GetMobileDeviceStatisticsByIdentity_GivesTheDevice_OrDeviceNotFound()
+    public void RemoveSingleDevice_TakesAnAllowedDeviceOffTheAllowedList_AndADeviceNotFoundIsRefused()
     {
         var helper = Connected();
+        var iPhone = new RemoveDeviceRequestItem { DeviceItem = new ExchangeDeviceItem { ObjectGUID = "11111111-1111-1111-1111-111111111111" } };
 
-        var stats = helper.GetMobileDeviceStatisticsByIdentity(new ExchangeMobileDeviceIdentityItem { Identity = $"{Ayse}/ExchangeActiveSyncDevices/Pixel" });
-        Assert.Equal(("PIXEL1", "Blocked"), (stats.Data.DeviceID, stats.Data.DeviceAccessState));
-        Assert.Equal(DateTime.Parse(Recent), stats.Data.LastSuccessSync);
-        Assert.Equal("Device not found", helper.GetMobileDeviceStatisticsByIdentity(new ExchangeMobileDeviceIdentityItem { Identity = "nope" }).Message);
+        Assert.True(helper.RemoveSingleDevice(iPhone).IsOk);
+        Assert.Equal(new[] { "IPAD1" }, Store()["Mailboxes"][0]["ActiveSyncAllowedDeviceIDs"].AsArray().Select(x => (string)x));
+        Assert.False(helper.RemoveSingleDevice(iPhone).IsOk);
+        Assert.Equal("Device not found", helper.GetMobileDeviceStatisticsByIdentity(new ExchangeMobileDeviceIdentityItem { Identity = $"{Ayse}/ExchangeActiveSyncDevices/iPhone" }).Message);
     }
 
     [Fact]
-    public void RemoveSingleDevice_DeletesTheDevice_AndTakesItOffTheOwnersAllowedOrBlockedList()
+    public void SetActiveSyncOrganizationSettings_RefusesABadAccessLevel()
     {
-        var helper = Connected();
+        var refused = Connected().SetActiveSyncOrganizationSettings(new ExchangeActiveSyncOrganizationSettingsItem { DefaultAccessLevel = "Maybe", AdminMailRecipients = "" });
 
-        Assert.True(helper.RemoveSingleDevice(new RemoveDeviceRequestItem { DeviceItem = new ExchangeDeviceItem { ObjectGUID = "11111111-1111-1111-1111-111111111111" } }).IsOk);
-        Assert.True(helper.RemoveSingleDevice(new RemoveDeviceRequestItem { DeviceItem = new ExchangeDeviceItem { ObjectGUID = "22222222-2222-2222-2222-222222222222" } }).IsOk);
-        Assert.False(helper.RemoveSingleDevice(new RemoveDeviceRequestItem { DeviceItem = new ExchangeDeviceItem { ObjectGUID = "22222222-2222-2222-2222-222222222222" } }).IsOk);
-
-        var saved = Store();
-        Assert.Equal(new[] { "IPAD1" }, saved["Devices"].AsArray().Select(x => (string)x["DeviceId"]));
-        Assert.Equal(new[] { "IPAD1" }, saved["Mailboxes"][0]["ActiveSyncAllowedDeviceIDs"].AsArray().Select(x => (string)x));
-        Assert.Empty(saved["Mailboxes"][0]["ActiveSyncBlockedDeviceIDs"].AsArray());
-    }
-
-    [Fact]
-    public void RemoveOldDevices_RemovesOnlyDevicesWhoseSyncsAreBothOlderThanTheInterval()
-    {
-        var helper = Connected();
-
-        var result = helper.RemoveOldDevices(new OldDeviceRemoveIntervalItem { Month = 3 });
-
-        Assert.True(result.IsOk, result.Message);
-        Assert.Equal("1 items removed", result.Message);
-        Assert.Equal(new[] { "PIXEL1", "IPAD1" }, Store()["Devices"].AsArray().Select(x => (string)x["DeviceId"]));
-    }
-
-    [Fact]
-    public void ActiveSyncOrganizationSettings_AreSetAndReadBack_AndABadAccessLevelIsRefused()
-    {
-        var helper = Connected();
-
-        var set = helper.SetActiveSyncOrganizationSettings(new ExchangeActiveSyncOrganizationSettingsItem { DefaultAccessLevel = "Quarantine", UserMailInsert = "Ask IT", AdminMailRecipients = "it@corp.example; sec@corp.example" });
-        Assert.True(set.IsOk, set.Message);
-        var read = helper.GetActiveSyncOrganizationSettings().Data;
-        Assert.Equal(("Quarantine", "Ask IT", "it@corp.example, sec@corp.example"), (read.DefaultAccessLevel, read.UserMailInsert, read.AdminMailRecipients));
-
-        Assert.False(helper.SetActiveSyncOrganizationSettings(new ExchangeActiveSyncOrganizationSettingsItem { DefaultAccessLevel = "Maybe", AdminMailRecipients = "" }).IsOk);
-    }
-
-    [Fact]
-    public void RemoveAllSessions_ClosesTheSession()
-    {
-        var helper = Connected();
-
-        Assert.True(helper.RemoveAllSessions().IsOk);
-        Assert.Null(helper.session);
-        Assert.Equal("session is null", helper.GetActiveSyncOrganizationSettings().Message);
+        Assert.False(refused.IsOk);
+        Assert.Equal("Allow", (string)Store()["OrganizationSettings"]["DefaultAccessLevel"]);
     }
 }
