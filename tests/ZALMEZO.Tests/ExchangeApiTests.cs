@@ -151,8 +151,9 @@ public class ExchangeApiTests : IClassFixture<WindowsServiceFixture>
         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", (await new TokenService().GetTokenAsync(admin)).TokenHandler);
 
         Assert.True(IsOk(await Post(client, "Exchange/RemoveSingleDevice", new { objectGUID = "22222222-2222-2222-2222-222222222222" })));
-        Assert.DoesNotContain(Store().GetProperty("Devices").EnumerateArray(), x => x.GetProperty("DeviceId").GetString() == "PIXEL1");
-        Assert.Empty(Store().GetProperty("Mailboxes")[0].GetProperty("ActiveSyncBlockedDeviceIDs").EnumerateArray());
+        var saved = Store();
+        Assert.DoesNotContain(saved.GetProperty("Devices").EnumerateArray(), x => x.GetProperty("DeviceId").GetString() == "PIXEL1");
+        Assert.Empty(saved.GetProperty("Mailboxes")[0].GetProperty("ActiveSyncBlockedDeviceIDs").EnumerateArray());
     }
 
     [Fact]
