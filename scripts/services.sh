@@ -6,8 +6,8 @@
 #   Licence     127.0.0.1:${LICENSEPORT:-5081} (stubs/LicenseServer, refuses every request)
 #   SMS         127.0.0.1:${SMSPORT:-5082} (stubs/SmsGateway), every message it gets recorded in /tmp/zalmezo-sms-5082.jsonl
 #   Directory   127.0.0.1:389 (slapd, the Active Directory stand-in of stubs/Directory), data in .run/ldap
-# Sourcing it exports the settings that point the programs at them. Running it again reuses
-# servers that are still up.
+# Sourcing it exports the settings that point the programs at them, and their encryption key.
+# Running it again reuses servers that are still up.
 set -euo pipefail
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
 RUN="$ROOT/.run"
@@ -16,6 +16,9 @@ export PGPORT="${PGPORT:-55432}"
 export SMTPPORT="${SMTPPORT:-2525}"
 export LICENSEPORT="${LICENSEPORT:-5081}"
 export SMSPORT="${SMSPORT:-5082}"
+# The key of the programs' encrypted settings (stored passwords); the seed's domain password is
+# encrypted with this default. Give each installation its own.
+export ZALMEZO_ENCRYPTION_KEY="${ZALMEZO_ENCRYPTION_KEY:-e5fc97b1-5249-424c-86e6-f3829784083c}"
 listening() { (echo > "/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
 
 need=()

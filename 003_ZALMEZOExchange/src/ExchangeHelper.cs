@@ -51,9 +51,9 @@ namespace ZALMEZO.Exchange
                 return result;
             }
 
-            // The stored password is decrypted with the lower-cased product GUID string as key, so
-            // the same casing must be used wherever it is encrypted.
-            PowerShellResultItem<string> sessionResult = SetSession(loginExchangeItem.UserName, loginExchangeItem.Password.ToDecrypt2(CommonConstants.Constants.ZALMEZOProductGuid.ToString().ToLower()), loginExchangeItem.ExchangeUrl, loginExchangeItem.AuthenticationType, setSession);
+            // The stored password is decrypted with the key of the setting ZALMEZO_ENCRYPTION_KEY,
+            // the one it is encrypted with.
+            PowerShellResultItem<string> sessionResult = SetSession(loginExchangeItem.UserName, loginExchangeItem.Password.ToDecrypt2(ZALMEZO.Common.Constants.GuidConstants.EncryptionKey), loginExchangeItem.ExchangeUrl, loginExchangeItem.AuthenticationType, setSession);
             // Only success or failure is passed on; the opened session itself is never returned to
             // the caller.
             if (sessionResult.IsOk)

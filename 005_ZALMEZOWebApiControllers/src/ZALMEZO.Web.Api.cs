@@ -69,7 +69,7 @@ namespace ZALMEZO.Web.Api.Controllers
 				var result = await exchangeService.CheckWindowsServiceAsync(SessionHelper.GeneralSettings.WindowsServiceName);
 				if (!result.IsOk) { return result; }
 
-				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString()); 
+				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.EncryptionKey); 
 				
 				var request = new CommunicationItem() { MessageType = MessageTypesEnum.CheckConnection, AdditionalMessage = exchangeLoginItem.Serialize() };
 				var connection = PipelineHelper.Instance.SendSync(request, CommonConstants.Statics.PipelineGuidStr);
@@ -124,7 +124,7 @@ namespace ZALMEZO.Web.Api.Controllers
 				var resultSetting = settings.Data as t_Settings;
 				if (resultSetting.JSON.IsNullOrEmpty()) { return new PowerShellResultItem<ExchangeActiveSyncOrganizationSettingsItem>(false, new ExchangeActiveSyncOrganizationSettingsItem(), $"Bağlantı ayarındaki json objesi boş"); }
 				ExchangeLoginItem exchangeLoginItem = resultSetting.JSON.Deserialize<ExchangeLoginItem>();
-				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.EncryptionKey);
 
 				var request = new CommunicationItem() { MessageType = MessageTypesEnum.GetActiveSyncOrganizationSettings, AdditionalMessage = exchangeLoginItem.Serialize() };
 				var connection = PipelineHelper.Instance.SendSync(request, CommonConstants.Statics.PipelineGuidStr);
@@ -176,7 +176,7 @@ namespace ZALMEZO.Web.Api.Controllers
 				var resultSetting = settings.Data as t_Settings;
 				if (resultSetting.JSON.IsNullOrEmpty()) { return new PowerShellResultItem<ExchangeActiveSyncOrganizationSettingsItem>(false, new ExchangeActiveSyncOrganizationSettingsItem(), $"Bağlantı ayarındaki json objesi boş"); }
 				ExchangeLoginItem exchangeLoginItem = resultSetting.JSON.Deserialize<ExchangeLoginItem>();
-				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.EncryptionKey);
 
 				
 				var request = new SetOrganizationRequestItem() { LoginItem = exchangeLoginItem, SettingsItem = pSettingsItem };
@@ -219,7 +219,7 @@ namespace ZALMEZO.Web.Api.Controllers
 				var resultSetting = settings.Data as t_Settings;
 				if (resultSetting.JSON.IsNullOrEmpty()) { return new PowerShellResultItem<List<ExchangeMobileDeviceItem>>(false, new List<ExchangeMobileDeviceItem>(), $"Bağlantı ayarındaki json objesi boş"); }
 				ExchangeLoginItem exchangeLoginItem = resultSetting.JSON.Deserialize<ExchangeLoginItem>();
-				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.EncryptionKey);
 				SearchDevicesItem item = new SearchDevicesItem() { LoginItem = exchangeLoginItem, SearchItem = pSearchItem };
 				var connection = PipelineHelper.Instance.SendSync(new CommunicationItem() { MessageType = MessageTypesEnum.GetDevices, AdditionalMessage = item.Serialize() }, CommonConstants.Statics.PipelineGuidStr);
 				
@@ -259,7 +259,7 @@ namespace ZALMEZO.Web.Api.Controllers
 				var resultSetting = settings.Data as t_Settings;
 				if (resultSetting.JSON.IsNullOrEmpty()) { return new PowerShellResultItem<string>(false, string.Empty, $"Bağlantı ayarındaki json objesi boş"); }
                 ExchangeLoginItem exchangeLoginItem = resultSetting.JSON.Deserialize<ExchangeLoginItem>();
-                exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.EncryptionKey);
 
                 var connection = PipelineHelper.Instance.SendSync(new CommunicationItem() { MessageType = MessageTypesEnum.GetSessions, AdditionalMessage = exchangeLoginItem.Serialize() }, CommonConstants.Statics.PipelineGuidStr);
                 
@@ -305,7 +305,7 @@ namespace ZALMEZO.Web.Api.Controllers
 				}
 
 				ExchangeLoginItem exchangeLoginItem = resultSetting.JSON.Deserialize<ExchangeLoginItem>();
-				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.EncryptionKey);
 				var request = new RemoveDeviceRequestItem() { LoginItem = exchangeLoginItem, DeviceItem = pDeviceItem };
 				var connection = PipelineHelper.Instance.SendSync(new CommunicationItem() { MessageType = MessageTypesEnum.RemoveDevice, AdditionalMessage = request.Serialize() }, CommonConstants.Statics.PipelineGuidStr);
 
@@ -359,7 +359,7 @@ namespace ZALMEZO.Web.Api.Controllers
 				var resultSetting = settings.Data as t_Settings;
 				if (resultSetting?.JSON.IsNullOrEmpty() ?? true) { return new PowerShellResultItem<string>(false, string.Empty, $"Bağlantı ayarındaki json objesi boş"); }
 				ExchangeLoginItem exchangeLoginItem = resultSetting.JSON.Deserialize<ExchangeLoginItem>();
-				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+				exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.EncryptionKey);
 
 				var request = new RemoveOldDeviceRequestItem() { LoginItem = exchangeLoginItem, IntervalItem = pIntervalItem };
 				var connection = PipelineHelper.Instance.SendSync(new CommunicationItem() { MessageType = MessageTypesEnum.RemoveOldDevices, AdditionalMessage = request.Serialize() }, CommonConstants.Statics.PipelineGuidStr);
@@ -411,7 +411,7 @@ namespace ZALMEZO.Web.Api.Controllers
 				var resultSetting = settings.Data as t_Settings;
 				if (resultSetting.JSON.IsNullOrEmpty()) { return new PowerShellResultItem<ExchangeMobileDeviceStatisticItem>(false, new ExchangeMobileDeviceStatisticItem(), $"Bağlantı ayarındaki json objesi boş");}
 				ExchangeLoginItem exchangeLoginItem = resultSetting.JSON.Deserialize<ExchangeLoginItem>();
-                exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                exchangeLoginItem.Password = exchangeLoginItem.Password.ToDecrypt(GuidConstants.EncryptionKey);
 				GetMobileDeviceStatisticsRequestItem request = new GetMobileDeviceStatisticsRequestItem() { LoginItem = exchangeLoginItem, IdentityItem = pIdentityItem };
 				var connection = PipelineHelper.Instance.SendSync(new CommunicationItem() { MessageType = MessageTypesEnum.GetMobileDeviceStatisticsByIdentity, AdditionalMessage = request.Serialize() }, CommonConstants.Statics.PipelineGuidStr);
                 

@@ -16,12 +16,14 @@ USERS = [  # sAMAccountName, cn, OU, password, mobile, RID, groups
     ("svc-zalmezo", "ZALMEZO Service", "IT", "Svc-Pass1", None, 1101, []),
     ("ayse", "Ayse Yilmaz", "Staff", "Ayse-Pass1", "+90 532 123 45 67", 1105, ["Report Readers"]),
     ("mehmet", "Mehmet Kaya", "IT", "Mehmet-Pass1", "05321112233", 1106, ["Mobile Admins"]),
+    ("deniz", "Demir, Deniz", "Staff", "Deniz-Pass1", None, 1107, []),  # a "Last, First" name: its DN holds "\,"
 ]
 GROUPS = [("Mobile Admins", "IT", 1201), ("Report Readers", "Staff", 1202)]
 DEVICES = [  # owner, device id, model, type, OS, state, reason, first sync
     ("ayse", "IPHONE1", "iPhone 15", "iPhone", "iOS 17.1", 1, 2, "20250110090000.0Z"),
     ("ayse", "PIXEL1", "Pixel 8", "Android", "Android 14", 2, 2, "20250301090000.0Z"),
     ("mehmet", "IPAD1", "iPad Air", "iPad", "iPadOS 17", 3, 1, "20261120090000.0Z"),
+    ("deniz", "GALAXY1", "Galaxy S24", "Android", "Android 14", 1, 2, "20250601090000.0Z"),
 ]
 
 
@@ -64,7 +66,7 @@ def ldif():
         out.append(entry(dn, ["top", "organizationalUnit", "adLikeObject"], ou=ou, objectGUID=guid(dn).bytes_le,
                          objectCategory=["CN=Organizational-Unit,CN=Schema,CN=Configuration," + BASE, "organizationalUnit"]))
     group_dn = {name: f"cn={name},ou={ou},{BASE}" for name, ou, _ in GROUPS}
-    user_dn = {sam: f"cn={cn},ou={ou},{BASE}" for sam, cn, ou, *_ in USERS}
+    user_dn = {sam: user_dn_of(sam) for sam, *_ in USERS}
     for name, ou, rid in GROUPS:
         members = [user_dn[u[0]] for u in USERS if name in u[6]]
         out.append(entry(group_dn[name], ["top", "group"], cn=name, sAMAccountName=name, displayName=name, member=members,
@@ -91,7 +93,7 @@ def ldif():
             for _, device_id, model, kind, os_name, state, reason, first in owned:
                 dn = f"cn={kind}§{device_id},{container}"
                 out.append(entry(dn, ["top", "msExchActiveSyncDevice"], cn=f"{kind}§{device_id}", objectGUID=guid(dn).bytes_le,
-                                 msExchDeviceID=device_id, msExchDeviceModel=model, msExchDeviceFriendlyName=f"{cn.split()[0]}'s {model}",
+                                 msExchDeviceID=device_id, msExchDeviceModel=model, msExchDeviceFriendlyName=f"{cn.split()[0].rstrip(',')}'s {model}",
                                  msExchDeviceOS=os_name, msExchDeviceType=kind, msExchDeviceAccessState=state,
                                  msExchDeviceAccessStateReason=reason, msExchFirstSyncTime=first, msExchUserDisplayName=f"corp.example/{ou}/{cn}",
                                  whenCreated=first, whenChanged=first,
@@ -131,7 +133,7 @@ rwm-map attribute distinguishedName entryDN
 
 
 def user_dn_of(sam):
-    return next(f"cn={cn},ou={ou},{BASE}" for s, cn, ou, *_ in USERS if s == sam)
+    return next(f"cn={cn.replace(',', chr(92) + ',')},ou={ou},{BASE}" for s, cn, ou, *_ in USERS if s == sam)
 
 
 if __name__ == "__main__":

@@ -14,6 +14,7 @@ using ZALMEZO.Common.Enums;
 using ZALMEZO.Common.Items;
 using ZALMEZO.Data.Helpers;
 using ZALMEZO.Domain.Dto;
+using ZALMEZO.Services.Helpers;
 using ZALMEZO.Services.Interfaces;
 using ZENRILIO.Base;
 using ZENRILIO.Extensions;
@@ -78,6 +79,7 @@ public class DirectoryTests(ApiFixture api)
 
         Assert.True((await Login(api.Client(), "ayse", "Ayse-Pass1")).GetProperty("isOk").GetBoolean());
         Assert.False((await Login(api.Client(), "ayse", "wrong")).GetProperty("isOk").GetBoolean());
+        Assert.True(await ActiveDirectoryHelper.Instance.CheckCredentials(new LoginRequestItem { Username = "CORP\\ayse", Password = "Ayse-Pass1" }, Clear()));
     }
 
     [Fact]
@@ -85,7 +87,7 @@ public class DirectoryTests(ApiFixture api)
     {
         var root = await api.RootClient();
         var everyone = await Post(root, "RolesMap/GetUsersByDomain", new { samAccountName = "", domain = new { objectGUID = Domain, fqdn = "x", objectSID = "x", port = 389, createdAt = DateTime.Now } });
-        Assert.Equal(new[] { "Mobile Admins", "Report Readers", "ayse", "mehmet", "svc-zalmezo" }, everyone.GetProperty("data").EnumerateArray().Select(x => x.GetProperty("samAccountName").GetString()).OrderBy(x => x, StringComparer.Ordinal));
+        Assert.Equal(new[] { "Mobile Admins", "Report Readers", "ayse", "deniz", "mehmet", "svc-zalmezo" }, everyone.GetProperty("data").EnumerateArray().Select(x => x.GetProperty("samAccountName").GetString()).OrderBy(x => x, StringComparer.Ordinal));
         var found = await Post(root, "RolesMap/GetUsersByDomain", new { samAccountName = "meh", domain = new { objectGUID = Domain, fqdn = "x", objectSID = "x", port = 389, createdAt = DateTime.Now } });
         var mehmet = Assert.Single(found.GetProperty("data").EnumerateArray());
         Assert.Equal("cn=Mehmet Kaya,ou=IT,dc=corp,dc=example", mehmet.GetProperty("distinguishedName").GetString());
@@ -109,11 +111,16 @@ public class DirectoryTests(ApiFixture api)
     {
         var client = api.Client();
         IDomainService<t_DomainsDto> Domains() => Service<IDomainService<t_DomainsDto>>(api.Services.CreateScope(), ScopeConstants.RoleAdministrators, "ayse");
-        Assert.True((await Domains().DeleteById(Domain.ToString())).IsOk);
-        Assert.Equal(Domain, (Guid)(await Domains().Add(Clear())).Data);
-
         client.DefaultRequestHeaders.Authorization = new("Bearer", (await new ZALMEZO.Services.Services.TokenService().GetTokenAsync(User(ScopeConstants.RoleAdministrators, "ayse"))).TokenHandler);
         async Task<int> Remove() => (await Body(await client.PostAsync("api/zalmezo/Login/RemoveCacheZALMEZO", null))).GetProperty("statusCode").GetInt32();
+        // The entry of an ayse of another domain is not hers.
+        var other = User(ScopeConstants.RoleAdministrators, "ayse");
+        other.DomainObjectGuid = Guid.NewGuid();
+        new UserSessionHelper().SetUser(new DefaultHttpContext(), other);
+        Assert.Equal(400, await Remove());
+
+        Assert.True((await Domains().DeleteById(Domain.ToString())).IsOk);
+        Assert.Equal(Domain, (Guid)(await Domains().Add(Clear())).Data);
         Assert.Equal(200, await Remove());
         Assert.Equal(400, await Remove());
     }
@@ -153,7 +160,7 @@ public class DirectoryTests(ApiFixture api)
         update.MobileAttribute = "mobile";
         Assert.True((await Domains().Update(update)).IsOk);
         var domain = Assert.Single((IEnumerable<t_DomainsDto>)(await Domains().GetAll()).Data);
-        Assert.Equal(("CORP", "mobile", "Svc-Pass1"), (domain.NetBIOS, domain.MobileAttribute, domain.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString())));
+        Assert.Equal(("CORP", "mobile", "Svc-Pass1"), (domain.NetBIOS, domain.MobileAttribute, domain.Password.ToDecrypt(GuidConstants.EncryptionKey)));
     }
 
     [Fact]
@@ -184,13 +191,31 @@ public class DirectoryTests(ApiFixture api)
         var pixel = pixels[0].ObjectGUID.ToString();
         Assert.Equal(DeviceAccessState.Blocked, ((DeviceItem)(await devices.GetDeviceDetails(new RequestItem { ObjectGUID = pixel }, Clear())).Data).DeviceAccessState);
 
-        Assert.True((await devices.AllowDevice(new RequestItem { ObjectGUID = pixel, DeviceId = "PIXEL1" }, Clear(), new List<string>())).IsOk);
+        // The found device's own id goes on its owner's allowed list, whatever id the request names.
+        Assert.True((await devices.AllowDevice(new RequestItem { ObjectGUID = pixel, DeviceId = "IPHONE1" }, Clear(), new List<string>())).IsOk);
+        Assert.Contains("PIXEL1", new DirectorySearcher(new DirectoryEntry(Ldap, null, null, AuthenticationTypes.None)) { Filter = "(sAMAccountName=ayse)" }.FindOne().Properties["msExchMobileAllowedDeviceIDs"].Cast<string>());
         Assert.Equal(DeviceAccessState.Allowed, ((DeviceItem)(await devices.GetDeviceDetails(new RequestItem { ObjectGUID = pixel }, Clear())).Data).DeviceAccessState);
         Assert.True((await devices.BlockDevice(new RequestItem { ObjectGUID = pixel, DeviceId = "PIXEL1" }, Clear())).IsOk);
         Assert.Equal(DeviceAccessState.Blocked, ((DeviceItem)(await devices.GetDeviceDetails(new RequestItem { ObjectGUID = pixel }, Clear())).Data).DeviceAccessState);
 
-        var owners = (List<UserItem>)(await devices.MakeSearch(new RequestItem { ObjectGUID = Guid.Empty.ToString(), DeviceId = "IPAD1" }, Clear())).Data;
+        var owners = (List<UserItem>)(await devices.MakeSearch(new RequestItem { ObjectGUID = Guid.Empty.ToString(), DeviceId = "IPAD1", NameSurname = "Kaya" }, Clear())).Data;
         Assert.Equal("mehmet", Assert.Single(owners).UserName);
+        // An owner whose name holds a comma ("Demir, Deniz").
+        var galaxy = Assert.Single((List<DeviceItem>)(await devices.GetDevices2(new RequestItem { ObjectGUID = Guid.Empty.ToString(), DeviceModel = "Galaxy" }, Clear())).Data);
+        Assert.Equal("Demir, Deniz", galaxy.ExchUserDisplayName);
+
+        void SignIn(LoginUserGroupItem user) => scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { Items = { ["LoginUserGroupItem"] = user } };
+        // A helpdesk operator limited to IT may not block a device of Staff.
+        var helpdesk = User(ScopeConstants.RoleHelpDeskOperator, "mehmet");
+        (helpdesk.Roles[0].SearchBase, helpdesk.Roles[0].SearchBaseDistinguishedName) = ("IT", "ou=IT,dc=corp,dc=example");
+        SignIn(helpdesk);
+        Assert.False((await devices.BlockDevice(new RequestItem { ObjectGUID = pixel }, Clear())).IsOk);
+        // A user with neither role lists only his own devices, even when he names no user.
+        var plain = User(ScopeConstants.RoleHelpDeskOperator, "mehmet");
+        plain.Roles.Clear();
+        plain.User.ObjectGuid = GuidOf("(sAMAccountName=mehmet)");
+        SignIn(plain);
+        Assert.Equal("IPAD1", Assert.Single((List<DeviceItem>)(await devices.GetDevices(new RequestItem { ObjectGUID = Guid.Empty.ToString() }, Clear())).Data).Id);
     }
 
     [Fact]

@@ -46,7 +46,7 @@ public class ExchangeHelperTests : IDisposable
     static ExchangeLoginItem Login(string password) => new ExchangeLoginItem
     {
         UserName = "admin@corp.example",
-        Password = password.ToEncrypt(GuidConstants.ZALMEZOProductGuid.ToString().ToLower()),
+        Password = password.ToEncrypt(GuidConstants.EncryptionKey),
         ExchangeUrl = "https://mail.corp.example/PowerShell/"
     };
 

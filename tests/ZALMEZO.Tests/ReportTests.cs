@@ -56,6 +56,7 @@ public class ReportTests(ApiFixture api)
 
         Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("api/zalmezo/Report/AddReport", Upload(Frx, name + ".frx"))).StatusCode);
         Assert.Equal(HttpStatusCode.BadRequest, (await client.PostAsync("api/zalmezo/Report/AddReport", Upload(Frx, name + ".frx"))).StatusCode);
+        Assert.Equal(HttpStatusCode.BadRequest, (await client.PostAsync("api/zalmezo/Report/AddReport", Upload(Frx, $"Other{Guid.NewGuid():N}.txt"))).StatusCode);
         Assert.Equal(HttpStatusCode.BadRequest, (await client.PostAsync("api/zalmezo/Report/AddReport", Upload(Encoding.UTF8.GetBytes("just some notes here"), "notes.frx"))).StatusCode);
 
         var names = (await client.GetFromJsonAsync<JsonElement>("api/zalmezo/Report/GetAllReportLookup")).GetProperty("data").EnumerateArray().Select(x => x.GetProperty("reportName").GetString());

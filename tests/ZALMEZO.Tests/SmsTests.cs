@@ -85,6 +85,7 @@ public class SmsTests(ApiFixture api)
             Assert.False((await Pass(Wrong(code))).GetProperty("isOk").GetBoolean());
             var token = (await Pass(code)).GetProperty("data").GetString();
             Assert.Contains("ayse", new JwtSecurityToken(token).Claims.First(c => c.Type == "unique_name").Value);
+            Assert.False((await Pass(code)).GetProperty("isOk").GetBoolean());
 
             code = await Login();
             for (var i = 0; i < 3; i++)

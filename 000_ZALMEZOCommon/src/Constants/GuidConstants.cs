@@ -6,9 +6,15 @@ namespace ZALMEZO.Common.Constants
     public static class GuidConstants
     {
         /// <summary>
-        /// The product's id; its text is also the key of the product's encrypted settings.
+        /// The product's id.
         /// </summary>
         public static readonly Guid ZALMEZOProductGuid = ProductConstants.ProductZALMEZO;
+
+        /// <summary>
+        /// The key of the product's encrypted settings (stored passwords): the setting
+        /// ZALMEZO_ENCRYPTION_KEY of the machine, which the web API and the Windows service share.
+        /// </summary>
+        public static string EncryptionKey => Environment.GetEnvironmentVariable("ZALMEZO_ENCRYPTION_KEY");
 
         /// <summary>
         /// The version of the product that the licence server is asked about.

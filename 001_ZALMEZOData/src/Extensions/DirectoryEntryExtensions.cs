@@ -19,9 +19,9 @@ namespace ZALMEZO.Data.Extensions
                 // without SSL.
                 var at = domainDto.TLS == 1 ? AuthenticationTypes.Secure | AuthenticationTypes.SecureSocketsLayer : AuthenticationTypes.Secure;
 
-                // The stored password is decrypted with the product GUID as key. A decrypt or
+                // The stored password is decrypted with the setting key. A decrypt or
                 // constructor error makes the method return null.
-                var entry = new DirectoryEntry($"LDAP://{domainDto.FQDN}:{domainDto.Port}", domainDto.UserName, domainDto.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString()), at);
+                var entry = new DirectoryEntry($"LDAP://{domainDto.FQDN}:{domainDto.Port}", domainDto.UserName, domainDto.Password.ToDecrypt(GuidConstants.EncryptionKey), at);
 
                 return entry;
             }

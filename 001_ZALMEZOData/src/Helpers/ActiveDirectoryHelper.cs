@@ -29,7 +29,7 @@ namespace ZALMEZO.Data.Helpers
                     using var entry = new DirectoryEntry(
                         $"LDAP://{domainInfo.FQDN}:{domainInfo.Port}",
                         domainInfo.UserName.ToString(),
-                        domainInfo.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString()),
+                        domainInfo.Password.ToDecrypt(GuidConstants.EncryptionKey),
                         domainInfo.TLS.Equals(1) ? AuthenticationTypes.Encryption | AuthenticationTypes.Secure : AuthenticationTypes.Secure
                         );
 
@@ -69,7 +69,9 @@ namespace ZALMEZO.Data.Helpers
                 using var directorySearcher = new DirectorySearcher(domainEntry)
                 {
                     SearchScope = SearchScope.Subtree,
-                    Filter = ("(&(sAMAccountName=" + EscapeLdapFilterValue(dto.Username) + "))")
+                    // A DOMAIN\user name is bound as given and searched without its domain, as in
+                    // GetUserInfo.
+                    Filter = ("(&(sAMAccountName=" + EscapeLdapFilterValue(dto.Username.Contains("\\") ? dto.Username.LeftOrRight('\\', false).Trim() : dto.Username) + "))")
                 };
 
                 // ad sonuç
@@ -108,7 +110,7 @@ namespace ZALMEZO.Data.Helpers
                     using DirectoryEntry entry = new DirectoryEntry(
                     $"LDAP://{domainInfo.FQDN}:{domainInfo.Port}",
                     domainInfo.UserName,
-                    domainInfo.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString()),
+                    domainInfo.Password.ToDecrypt(GuidConstants.EncryptionKey),
                     (domainInfo.TLS == 1 ? AuthenticationTypes.Encryption | AuthenticationTypes.Secure : AuthenticationTypes.Secure)
                     );
 

@@ -75,8 +75,9 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
             }
             else
             {
-                // Users with neither role still search the whole domain here, unlike GetDevices2
-                // and MakeSearch, which leave the list empty for them.
+                // Users with neither role search the whole domain here, unlike GetDevices2 and
+                // MakeSearch, which leave the list empty for them, but only for their own devices.
+                filterUser = $"(&{ZALMEZOConstants.Ldap.UserFilter}({ZALMEZOConstants.Ldap.ObjectGuid}={SessionHelper.User.User.ObjectGuid.ToString().ToOctetString()}))";
                 listLdap.Add($"LDAP://{ldapConfig.FQDN}:{ldapConfig.Port}");
             }
 
@@ -102,13 +103,14 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                     directoryEntry = new DirectoryEntry(ldap, null, null, authentication);
                 }
 
+                using (directoryEntry)
                 using (var searcher = new DirectorySearcher(directoryEntry))
                 {
                     searcher.Filter = filterUser;
                     searcher.SearchScope = SearchScope.Subtree;
                     searcher.SizeLimit = ZALMEZOConstants.Limit;
 
-                    var users = searcher.FindAll();
+                    using var users = searcher.FindAll();
                     if (users == null)
                     {
                         continue;
@@ -133,9 +135,11 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                                 }
 
                                 // Each child of the found container is taken as one device.
-                                foreach (var device in devices.GetDirectoryEntry().Children)
+                                using var container = devices.GetDirectoryEntry();
+                                foreach (var device in container.Children)
                                 {
-                                    var ad2 = ((DirectoryEntry)device).ToMapDeviceObject();
+                                    using var deviceEntry = (DirectoryEntry)device;
+                                    var ad2 = deviceEntry.ToMapDeviceObject();
                                     if (user1.Properties[ZALMEZOConstants.Ldap.DisplayName].Count > 0)
                                     {
                                         ad2.ExchUserDisplayName = Convert.ToString(user1.Properties[ZALMEZOConstants.Ldap.DisplayName][0]);
@@ -281,13 +285,14 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                     directoryEntry = new DirectoryEntry(ldap, null, null, authentication);
                 }
 
+                using (directoryEntry)
                 using (var searcher = new DirectorySearcher(directoryEntry))
                 {
                     searcher.Filter = filter;
                     searcher.SearchScope = SearchScope.Subtree;
                     searcher.SizeLimit = ZALMEZOConstants.Limit;
 
-                    var devices = searcher.FindAll();
+                    using var devices = searcher.FindAll();
                     if (devices == null)
                     {
                         continue;
@@ -295,7 +300,8 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
 
                     foreach (SearchResult device in devices)
                     {
-                        var ad2 = device.GetDirectoryEntry().ToMapDeviceObject();
+                        using var deviceEntry = device.GetDirectoryEntry();
+                        var ad2 = deviceEntry.ToMapDeviceObject();
                         // The distinguished name is cut at a comma twice to move from the device
                         // up through its container to the owning user; for
                         // "CN=dev,CN=ExchangeActiveSyncDevices,CN=John,DC=x", the result starts at
@@ -305,10 +311,10 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
 
                         // The same searcher is reused for the owner lookup, so its filter is
                         // replaced while the device results are still being read.
-                        searcher.Filter = $"({ZALMEZOConstants.Ldap.DistName}={cn})";
+                        searcher.Filter = $"({ZALMEZOConstants.Ldap.DistName}={EscapeLdapValue(cn)})";
                         // The owner lookup runs under the current root; if the owner is outside
                         // it, FindOne returns null and the exception is caught below.
-                        var user = searcher.FindOne().GetDirectoryEntry();
+                        using var user = searcher.FindOne().GetDirectoryEntry();
                         if (user.Properties[ZALMEZOConstants.Ldap.DisplayName].Count > 0)
                         {
                             ad2.ExchUserDisplayName = Convert.ToString(user.Properties[ZALMEZOConstants.Ldap.DisplayName][0]);
@@ -383,12 +389,13 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
             
             filter = $"(&{ZALMEZOConstants.Ldap.DeviceFilter2}{string.Join(string.Empty, filters)})";
             
+            using var root = directoryEntry;
             using var searcher = new DirectorySearcher(directoryEntry);
             searcher.Filter = filter;
             searcher.SearchScope = SearchScope.Subtree;
             searcher.SizeLimit = ZALMEZOConstants.Limit;
 
-            var devices = searcher.FindAll();
+            using var devices = searcher.FindAll();
             if (devices == null)
             {
                 return new ResultItem(false, null, MessageConstants.DeviceNotFound,
@@ -398,10 +405,11 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
             var deviceItems = new List<DeviceItem>();
             foreach (SearchResult device in devices)
             {
-                var ad2 = device.GetDirectoryEntry().ToMapDeviceObject();
+                using var deviceEntry = device.GetDirectoryEntry();
+                var ad2 = deviceEntry.ToMapDeviceObject();
                 var cn = Convert.ToString(device.Properties["distinguishedName"][0]).LeftOrRight(',').LeftOrRight(',');
-                searcher.Filter = $"({ZALMEZOConstants.Ldap.DistName}={cn})";
-                var user = searcher.FindOne().GetDirectoryEntry();
+                searcher.Filter = $"({ZALMEZOConstants.Ldap.DistName}={EscapeLdapValue(cn)})";
+                using var user = searcher.FindOne().GetDirectoryEntry();
                 if (user.Properties[ZALMEZOConstants.Ldap.DisplayName].Count > 0)
                 {
                     ad2.ExchUserDisplayName = Convert.ToString(user.Properties[ZALMEZOConstants.Ldap.DisplayName][0]);
@@ -566,7 +574,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
             }
 
             var cn = Convert.ToString(deviceResult.Properties[ZALMEZOConstants.Ldap.DistName][0]).LeftOrRight(',').LeftOrRight(',');
-            searcher.Filter = $"({ZALMEZOConstants.Ldap.DistName}={cn})";
+            searcher.Filter = $"({ZALMEZOConstants.Ldap.DistName}={EscapeLdapValue(cn)})";
             var userResult = searcher.FindOne();
 
             // When the owner has no objectGUID, the sixteen-byte default becomes Guid.Empty, which
@@ -585,6 +593,16 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                         System.Net.HttpStatusCode.OK, string.Empty));
                 }
             }
+            // A helpdesk operator without the administrator role may change only devices whose owner
+            // lies under one of his roles' search bases; a role with no search base reaches the
+            // whole domain, as in GetDevices.
+            else if (!SessionHelper.User.Roles.Any(a => a.RoleGuid == ScopeConstants.RoleAdministrators
+                         || (a.RoleGuid == ScopeConstants.RoleHelpDeskOperator && (a.SearchBase.IsNullOrEmpty()
+                             || (!a.SearchBaseDistinguishedName.IsNullOrEmpty() && cn.EndsWith("," + a.SearchBaseDistinguishedName, StringComparison.OrdinalIgnoreCase))))))
+            {
+                return await Task.FromResult(new ResultItem(false, null, MessageConstants.YouAreNotAuthorized,
+                    System.Net.HttpStatusCode.OK, string.Empty));
+            }
 
             // The state is set on the device before the owner's allow and block lists are updated;
             // a failure in that later step leaves the device already changed.
@@ -593,7 +611,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
 
             // Besides the device attributes, the device id is moved on the owner's allow and block
             // lists, so both places must stay in step.
-            var allowResult = await Task.FromResult(userResult.AllowDevice(ZALMEZOConstants.Ldap.AllowList, ZALMEZOConstants.Ldap.BlockList, dto.DeviceId));
+            var allowResult = await Task.FromResult(userResult.AllowDevice(ZALMEZOConstants.Ldap.AllowList, ZALMEZOConstants.Ldap.BlockList, Convert.ToString(deviceResult.Properties[ZALMEZOConstants.Ldap.DeviceIdentity][0])));
             allowResult.Data = new ProcessedDeviceItem
             {
                 DeviceGuid = new Guid((byte[])deviceResult.GetDirectoryEntry()
@@ -651,7 +669,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
             }
 
             var cn = Convert.ToString(deviceResult.Properties[ZALMEZOConstants.Ldap.DistName][0]).LeftOrRight(',').LeftOrRight(',');
-            searcher.Filter = $"({ZALMEZOConstants.Ldap.DistName}={cn})";
+            searcher.Filter = $"({ZALMEZOConstants.Ldap.DistName}={EscapeLdapValue(cn)})";
             var userResult = searcher.FindOne();
 
             var userGuid = new Guid((byte[])userResult.GetDirectoryEntry().GetPropertyValueOrDefault(ZALMEZOConstants.Ldap.ObjectGuid, new byte[16]));
@@ -664,6 +682,16 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                     return await Task.FromResult(new ResultItem(false, null, MessageConstants.YouAreNotAuthorized,
                         System.Net.HttpStatusCode.OK, string.Empty));
                 }
+            }
+            // A helpdesk operator without the administrator role may change only devices whose owner
+            // lies under one of his roles' search bases; a role with no search base reaches the
+            // whole domain, as in GetDevices.
+            else if (!SessionHelper.User.Roles.Any(a => a.RoleGuid == ScopeConstants.RoleAdministrators
+                         || (a.RoleGuid == ScopeConstants.RoleHelpDeskOperator && (a.SearchBase.IsNullOrEmpty()
+                             || (!a.SearchBaseDistinguishedName.IsNullOrEmpty() && cn.EndsWith("," + a.SearchBaseDistinguishedName, StringComparison.OrdinalIgnoreCase))))))
+            {
+                return await Task.FromResult(new ResultItem(false, null, MessageConstants.YouAreNotAuthorized,
+                    System.Net.HttpStatusCode.OK, string.Empty));
             }
             
             // Only an administrator's block sets the mark that stops other roles from allowing the
@@ -678,7 +706,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
 
             // This runs after the ownership check, so a user with neither role can only block a
             // device they own.
-            var blockResult = userResult.BlockDevice(ZALMEZOConstants.Ldap.AllowList, ZALMEZOConstants.Ldap.BlockList, dto.DeviceId);
+            var blockResult = userResult.BlockDevice(ZALMEZOConstants.Ldap.AllowList, ZALMEZOConstants.Ldap.BlockList, Convert.ToString(deviceResult.Properties[ZALMEZOConstants.Ldap.DeviceIdentity][0]));
             blockResult.Data = new ProcessedDeviceItem
             {
                 DeviceGuid = new Guid((byte[])deviceResult.GetDirectoryEntry()
@@ -824,6 +852,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                     directoryEntry = new DirectoryEntry(ldap, null, null, authentication);
                 }
 
+                using (directoryEntry)
                 using (var searcher = new DirectorySearcher(directoryEntry))
                 {
                     searcher.Filter = filter;
@@ -840,7 +869,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                     searcher.PropertiesToLoad.Add(ZALMEZOConstants.Ldap.Email);
                     searcher.PropertiesToLoad.Add(ZALMEZOConstants.Ldap.ChangedDate);
 
-                    var users = searcher.FindAll();
+                    using var users = searcher.FindAll();
                     if (users == null)
                     {
                         continue;
@@ -850,7 +879,8 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                     {
                         // FindUserRecursive resolves the user for each result, so device matches
                         // are mapped as their owners; a null result is skipped and not counted.
-                        var user1 = user.GetDirectoryEntry().FindUserRecursive();
+                        using var entry = user.GetDirectoryEntry();
+                        using var user1 = entry.FindUserRecursive();
                         if (user1 != null)
                         {
                             counter++;
@@ -888,9 +918,8 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
 
                 if (!dto.NameSurname.IsNullOrEmpty())
                 {
-                    // The name and surname value is tested against UserName, not against a name
-                    // field.
-                    userItems = userItems.FindAll(x => x.UserName.Contains(dto.NameSurname));
+                    // The name and surname value is tested against the display name.
+                    userItems = userItems.FindAll(x => x.DisplayName.Contains(dto.NameSurname));
                 }
             }
 

@@ -60,8 +60,8 @@ namespace ZALMEZO.Data.Helpers
             
             try
             {
-                MailMessage mailMessage = new MailMessage();
-                SmtpClient smtpClient = new SmtpClient();
+                using MailMessage mailMessage = new MailMessage();
+                using SmtpClient smtpClient = new SmtpClient();
 
                 mailMessage.From = new MailAddress(item.FromUser);
 
@@ -126,8 +126,8 @@ namespace ZALMEZO.Data.Helpers
 
             try
             {
-                MailMessage mailMessage = new MailMessage();
-                SmtpClient smtpClient = new SmtpClient();
+                using MailMessage mailMessage = new MailMessage();
+                using SmtpClient smtpClient = new SmtpClient();
 
                 if (item.EmailAuthenticationType == EmailSettingsAuthenticationTypeEnum.AnonymousAuthenticationMode)
                     mailMessage.From = new MailAddress(item.FromUser);

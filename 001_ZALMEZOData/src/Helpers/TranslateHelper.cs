@@ -14,13 +14,12 @@ namespace ZALMEZO.Data.Helpers
     /// </summary>
     public class TranslateHelper : ITranslateHelper
     {
-        private object _lockObject { get; set; }
+        private static object _lockObject { get; } = new object();
 
         private static Dictionary<string, string> LanguageDic { get; set; }
 
         /// <summary>
-        /// Static, so one language code is shared by all instances, while each instance holds its
-        /// own dictionary.
+        /// Static like the dictionary, so all instances share one language code and its dictionary.
         /// </summary>
         private static string CurrentLanguageCode { get; set; }
 
@@ -28,7 +27,6 @@ namespace ZALMEZO.Data.Helpers
 
         public string Get(string key)
         {
-            _lockObject = new object();
             lock (_lockObject)
             {
                 try

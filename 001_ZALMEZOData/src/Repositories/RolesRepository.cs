@@ -31,8 +31,8 @@ namespace ZALMEZO.Data.Repositories
         }
 
         /// <summary>
-        /// Unknown GUIDs are skipped. A GUID given twice makes Dictionary.Add throw, which is
-        /// caught, logged, and ends in a null return.
+        /// Unknown GUIDs are skipped and a GUID given twice is named once. An error is logged and
+        /// ends in a failed result.
         /// </summary>
         public async Task<ResultItem> GetByRolesName(List<Guid> guids)
         {
@@ -45,7 +45,7 @@ namespace ZALMEZO.Data.Repositories
                     t_Roles result = _context.t_Roles.Where(x => x.ObjectGUID == guid).FirstOrDefault();
                     if (result != null)
                     {
-                        dicObj.Add(result.ObjectGUID, result.Name);
+                        dicObj[result.ObjectGUID] = result.Name;
                     }
                 }
                 return await Task.FromResult(new ResultItem { Success = true, ResultObject = dicObj });
@@ -54,8 +54,8 @@ namespace ZALMEZO.Data.Repositories
             {
                 Singleton<LogHelper>.Instance.WriteLog(EventLogEntryType.Error, EventLogCustomType.LoginController, ex.Message);
             }
-            // Reached only after an exception, so callers must handle null.
-            return null;
+            // Reached only after an exception.
+            return new ResultItem { Success = false };
         }
     }
 }

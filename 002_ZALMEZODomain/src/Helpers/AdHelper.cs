@@ -32,7 +32,7 @@ public class AdHelper
                 // Overwrites the stored password with its decrypted form on the same object, so
                 // the returned domain carries the plain password and calling this twice would
                 // decrypt twice.
-                domainInfo.Password = domainInfo.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                domainInfo.Password = domainInfo.Password.ToDecrypt(GuidConstants.EncryptionKey);
             }
 
             var directoryEntry = withoutCredentials

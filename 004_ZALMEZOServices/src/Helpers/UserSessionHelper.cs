@@ -17,9 +17,9 @@ namespace ZALMEZO.Services.Helpers
         {
             try
             {
-                // The cache key is derived from the SAM account name, so users with the same name
-                // in different domains share one entry.
-                var cachedKey = $"ZALMEZO-SetUser-{loginUserGroupItem.User.SamAccountName}";
+                // The cache key is derived from the domain and the SAM account name, so users with
+                // the same name in different domains have entries of their own.
+                var cachedKey = $"ZALMEZO-SetUser-{loginUserGroupItem.DomainObjectGuid}-{loginUserGroupItem.User.SamAccountName}";
                 // Also stored on the request so later code in the same request can read it without
                 // going to the cache.
                 context.Items["LoginUserGroupItem"] = loginUserGroupItem;

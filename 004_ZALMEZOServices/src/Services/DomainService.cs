@@ -129,7 +129,7 @@ namespace ZALMEZO.Services.Services
                         }
                     }
                     var dmn = domainConnectControl;
-                    dmn.Password = dmn.Password.ToEncrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                    dmn.Password = dmn.Password.ToEncrypt(GuidConstants.EncryptionKey);
                     dmn.CreatedAt = DateTime.Now;
                     dmn.CreatedBy = SessionHelper.GetUser().User.ObjectGuid;
                     var retVal = await _unitofwork.DomainRepository.AddAsync(dmn);
@@ -167,14 +167,14 @@ namespace ZALMEZO.Services.Services
             }
 
 
-            obj.Password = obj.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+            obj.Password = obj.Password.ToDecrypt(GuidConstants.EncryptionKey);
 
 
             t_Domains domainConnectControl = await AdHelper.ValidateDomain(obj.ToMap<t_Domains>());
             if (domainConnectControl != null)
             {
                 t_Domains actionParam = domainConnectControl;
-                actionParam.Password = obj.Password.ToEncrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                actionParam.Password = obj.Password.ToEncrypt(GuidConstants.EncryptionKey);
 
                 if (actionParam.NetBIOS.IsNullOrEmpty() && actionParam.UserName.Contains("\\"))
                 {
@@ -279,7 +279,7 @@ namespace ZALMEZO.Services.Services
                     return await Task.FromResult(new ResultItem(false, null, MessageConstants.DomainConnectionFail, HttpStatusCode.BadRequest, "-1"));
                 }
 
-                context.Password = context.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                context.Password = context.Password.ToDecrypt(GuidConstants.EncryptionKey);
                 var resuldtDto = context.ToMap<t_DomainsDto>();
 
                 return await Task.FromResult(new ResultItem(true, resuldtDto, MessageConstants.DomainConnectionSuccess, HttpStatusCode.OK, string.Empty));

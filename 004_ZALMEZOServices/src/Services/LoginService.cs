@@ -278,12 +278,13 @@ namespace ZALMEZO.Services.Services
         {
             try
             {
-                string oUserInfo = ZALMEZO.Data.Helpers.SessionHelper.GetUser().User.SamAccountName;
+                var oUser = ZALMEZO.Data.Helpers.SessionHelper.GetUser();
+                string oUserInfo = oUser.User.SamAccountName;
                 if (oUserInfo == null)
                 {
                     return new ResultItem(true, null,null);
                 }
-                var cache = $"ZALMEZO-SetUser-{oUserInfo}";
+                var cache = $"ZALMEZO-SetUser-{oUser.DomainObjectGuid}-{oUserInfo}";
 
                 var item = CacheHelper.Get<LoginUserGroupItem>(cache);
                 if (item != null)
@@ -394,7 +395,7 @@ namespace ZALMEZO.Services.Services
                     Singleton<LogHelper>.Instance.WriteLog(System.Diagnostics.EventLogEntryType.Warning, EventLogCustomType.SmsLengthWarning, ZALMEZO.Common.Constants.EventLogConstants.WrongSMSLength);
                     return new ResultItem(false, null, MessageConstants.SmsLengthWarning, HttpStatusCode.BadRequest, "-1");
                 }
-                var spd = await _unitofwork.SmsPassRepository.GetAllAsync(a => a.IsDeleted == 0 && a.SamAccountName == smsPassItem.SamAccountName && a.AttemptCount <= 3);
+                var spd = await _unitofwork.SmsPassRepository.GetAllAsync(a => a.IsDeleted == 0 && a.SamAccountName == smsPassItem.SamAccountName && a.AttemptCount <= 3 && !a.LoginStatusCode);
                 var oRowSms = spd.ToList().OrderByDescending(a => a.CreatedAt).FirstOrDefault();
                 if (oRowSms == null)
                 {

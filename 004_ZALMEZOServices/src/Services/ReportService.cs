@@ -56,7 +56,7 @@ public class ReportService : ServiceBase, IReportService<ResultItem>, IServiceBa
             var kontrol = true;
             if (fromFile.ContentType.ToLowerEng() != "application/octet-stream".ToLowerEng()) kontrol = false;
             if (fromFile.Length <= 10) kontrol = false;
-            if (fromFile.FileName.GetExtension().ToLowerEng() == "frx") kontrol = false;
+            if (fromFile.FileName.GetExtension().ToLowerEng() != ".frx") kontrol = false;
             var rResult = await _unitofwork.FastReportReportsitory.GetAllReportLookup(a => a.ReportName.ToLowerEng() == fileName.ToLowerEng());
             var oResult = rResult.Data as List<t_ReportLookup>;
             if (oResult != null && oResult.Count > 0) kontrol = false;
@@ -104,7 +104,16 @@ public class ReportService : ServiceBase, IReportService<ResultItem>, IServiceBa
     {
         try
         {
-            var token = new System.IdentityModel.Tokens.Jwt.JwtSecurityToken(request.Token);
+            // The token's signature is checked with the key and algorithm the web API signs with.
+            new System.IdentityModel.Tokens.Jwt.JwtSecurityTokenHandler().ValidateToken(request.Token, new Microsoft.IdentityModel.Tokens.TokenValidationParameters
+            {
+                IssuerSigningKey = new Microsoft.IdentityModel.Tokens.SymmetricSecurityKey(JwtSettingsConstants.Secret.ToByteArray()),
+                ValidAlgorithms = new[] { Microsoft.IdentityModel.Tokens.SecurityAlgorithms.HmacSha256 },
+                ValidateIssuer = false,
+                ValidateAudience = false,
+                ValidateLifetime = false
+            }, out var validatedToken);
+            var token = (System.IdentityModel.Tokens.Jwt.JwtSecurityToken)validatedToken;
             if (token.ValidTo < DateTime.UtcNow) return new ResultItem(false, null, MessageConstants.YouAreNotAuthorized, HttpStatusCode.Unauthorized, "-1");
 
             var userName = token.Claims.FirstOrDefault(c => c.Type == "unique_name")!.Value;
@@ -138,7 +147,7 @@ public class ReportService : ServiceBase, IReportService<ResultItem>, IServiceBa
             var report = new WebReport();
             report.Report.Load(ms);
             var conn = new MsSqlDataConnection();
-            var connectionString = config.GetConnectionString("DbConnectionString")!.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+            var connectionString = config.GetConnectionString("DbConnectionString")!.ToDecrypt(GuidConstants.EncryptionKey);
 
             conn.ConnectionString = connectionString;
 
@@ -218,7 +227,7 @@ public class ReportService : ServiceBase, IReportService<ResultItem>, IServiceBa
                         mailer.Account.EnableSSL = notificationSettings.TlsSwitch;
                         mailer.Account.Port = notificationSettings.Port;
                         mailer.Account.UserName = notificationSettings.UserEmail;
-                        mailer.Account.Password = notificationSettings.UserPassword.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                        mailer.Account.Password = notificationSettings.UserPassword;
                         if (notificationSettings.AuthRadioButton)
                         {
                             mailer.Account.Address = notificationSettings.UserEmail;

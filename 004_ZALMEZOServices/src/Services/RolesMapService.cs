@@ -111,9 +111,9 @@ namespace ZALMEZO.Services.Services
 
                 var domain =  ((t_DomainsDto)(await this._unitofwork.DomainRepository.GetByGuid(searchItem.Domain.ObjectGUID)).Data);
 
-                // The stored password is decrypted with the product GUID string and written back
+                // The stored password is decrypted with the setting key and written back
                 // into the DTO before the credential check below.
-                domain.Password = domain.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                domain.Password = domain.Password.ToDecrypt(GuidConstants.EncryptionKey);
                 // A TLS value of 1 adds SSL to secure authentication. Any other value uses Secure
                 // alone.
                 var authenticationTypes = domain.TLS.Equals(1) ? AuthenticationTypes.Secure | AuthenticationTypes.SecureSocketsLayer : AuthenticationTypes.Secure;
@@ -139,6 +139,7 @@ namespace ZALMEZO.Services.Services
                 // The filter ORs four branches: person users and groups whose sAMAccountName
                 // contains the text, and the same two kinds whose displayName contains it. An
                 // object that matches several branches is still a single search result.
+                using (entry)
                 using (var searcher = new DirectorySearcher(entry)
                 {
                     Filter =
@@ -180,7 +181,7 @@ namespace ZALMEZO.Services.Services
                     searcher.PropertiesToLoad.Add(CommonLdapProperties.TelephoneNumber);
                     searcher.PropertiesToLoad.Add(CommonLdapProperties.ObjectCategory);
 
-                    var allSearchUsers = searcher.FindAll();
+                    using var allSearchUsers = searcher.FindAll();
 
                     if (allSearchUsers != null)
                     {
@@ -333,7 +334,7 @@ namespace ZALMEZO.Services.Services
                     {
                         // Here the password is decrypted only as it is passed to the entry, so the
                         // emptiness check above tests the stored encrypted value.
-                        entry = new DirectoryEntry($"LDAP://{models.FQDN}:{models.Port}", models.UserName, models.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString()), authenticationTypes);
+                        entry = new DirectoryEntry($"LDAP://{models.FQDN}:{models.Port}", models.UserName, models.Password.ToDecrypt(GuidConstants.EncryptionKey), authenticationTypes);
                     }
                     else
                     {
@@ -358,14 +359,15 @@ namespace ZALMEZO.Services.Services
                         filter = stringBuilder.ToString();
                     }
 
-                    var searcher = new DirectorySearcher(entry)
+                    using var searchRoot = entry;
+                    using var searcher = new DirectorySearcher(entry)
                     {
                         Filter = "(ou=" + EscapeLdapFilterValue(filter) + "*)",
                         SearchScope = SearchScope.Subtree,
                         SizeLimit = 200
                     };
 
-                    var allSearchUsers = searcher.FindAll();
+                    using var allSearchUsers = searcher.FindAll();
                     var ouList = new List<OUItem>();
                     foreach(SearchResult res in allSearchUsers)
                     {

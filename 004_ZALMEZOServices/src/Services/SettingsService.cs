@@ -60,7 +60,7 @@ namespace ZALMEZO.Services.Services
                 }
 
                 var notifySettings = JsonHelper.Instance.DeserizalizeObject<NotificationSettingsItem>(obj.JSON);
-                var enKey = notifySettings.UserPassword.ToEncrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                var enKey = notifySettings.UserPassword.ToEncrypt(GuidConstants.EncryptionKey);
                 notifySettings.UserPassword = enKey;
                 obj.JSON = JsonHelper.Instance.SerializeObject(notifySettings, true);
                 obj.SettingsGUID = GuidConstants.NotificationSettingGuid;
@@ -100,7 +100,7 @@ namespace ZALMEZO.Services.Services
             }
             else
             {
-                var enumpassword = newSettings.UserPassword.ToEncrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                var enumpassword = newSettings.UserPassword.ToEncrypt(GuidConstants.EncryptionKey);
                 newSettings.UserPassword = enumpassword;
             }
 
@@ -141,7 +141,7 @@ namespace ZALMEZO.Services.Services
                 }
                 if (!crypted)
                 {
-                    notifySettings.UserPassword = notifySettings.UserPassword.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString().ToUpper());
+                    notifySettings.UserPassword = notifySettings.UserPassword.ToDecrypt(GuidConstants.EncryptionKey);
                     data.JSON = JsonHelper.Instance.SerializeObject(notifySettings, true);
                 }
                 else if (!hashed)
@@ -180,7 +180,7 @@ namespace ZALMEZO.Services.Services
 
             if (item != null)
             {
-                item.Password = item.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                item.Password = item.Password.ToDecrypt(GuidConstants.EncryptionKey);
                 var items = await ActiveDirectoryHelper.Instance.GetAllAttributes(item);
 
                 return new ResultItem(true, items, "", System.Net.HttpStatusCode.OK, "");
@@ -229,7 +229,11 @@ namespace ZALMEZO.Services.Services
 
                 var oSettingsDto = _mapper.Map<t_SettingsDto>(oSettings);
 
-                await this.AddOrUpdateAsync(oSettingsDto);
+                var saved = await this.AddOrUpdateAsync(oSettingsDto);
+                if (!saved.IsOk)
+                {
+                    return saved;
+                }
 
                 CacheHelper.Remove("LoginControlParameter");
 
@@ -351,7 +355,7 @@ namespace ZALMEZO.Services.Services
                         NotificationSettingsItem plainText = JsonHelper.Instance.DeserizalizeObject<NotificationSettingsItem>(plainTextSettings.JSON);
 
                         ei.AuthUserEmail = settings.NotificationSettings.UserEmail;
-                        ei.Password = plainText.UserPassword.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                        ei.Password = plainText.UserPassword;
                     }
                     else
                     {
@@ -371,7 +375,7 @@ namespace ZALMEZO.Services.Services
                 if (result.Data == null)
                 {
                     ei.AuthUserEmail = settings.NotificationSettings.UserEmail;
-                    ei.Password = settings.NotificationSettings.UserPassword.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString().ToUpper());
+                    ei.Password = settings.NotificationSettings.UserPassword.ToDecrypt(GuidConstants.EncryptionKey);
                 }
             }
 
@@ -561,8 +565,8 @@ namespace ZALMEZO.Services.Services
                             {
                                 var decExchangeConnectionSettings = JsonHelper.Instance.DeserizalizeObject<ExchangeConnectionSettingsDto>(obj.JSON);
 
-                                decExchangeConnectionSettings.Password = decExchangeConnectionSettings.Password.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString());
-                                decExchangeConnectionSettings.Password = decExchangeConnectionSettings.Password.ToEncrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                                decExchangeConnectionSettings.Password = decExchangeConnectionSettings.Password.ToDecrypt(GuidConstants.EncryptionKey);
+                                decExchangeConnectionSettings.Password = decExchangeConnectionSettings.Password.ToEncrypt(GuidConstants.EncryptionKey);
 
                                 obj.JSON = JsonHelper.Instance.SerializeObject(decExchangeConnectionSettings, true);
 
@@ -584,7 +588,7 @@ namespace ZALMEZO.Services.Services
                             {
                                 var item = JsonHelper.Instance.DeserizalizeObject<NotificationSettingsItem>(obj.JSON);
 
-                                item.UserPassword = item.UserPassword.ToEncrypt(GuidConstants.ZALMEZOProductGuid.ToString());
+                                item.UserPassword = item.UserPassword.ToEncrypt(GuidConstants.EncryptionKey);
                                 obj.JSON = JsonHelper.Instance.SerializeObject(item, true);
                             }
                         }

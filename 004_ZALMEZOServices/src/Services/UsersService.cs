@@ -241,7 +241,7 @@ namespace ZALMEZO.Services.Services
                 var authenticationType = domainInfo.TLS.Equals(1) ? AuthenticationTypes.Secure | AuthenticationTypes.SecureSocketsLayer : AuthenticationTypes.Secure;
 
                 string domainUsername = domainInfo.AdAuthentication == 1 ? domainInfo.UserName : null;
-                string domainPassword = domainInfo.AdAuthentication == 1 ? domainInfo.Password?.ToDecrypt(GuidConstants.ZALMEZOProductGuid.ToString()) : null;
+                string domainPassword = domainInfo.AdAuthentication == 1 ? domainInfo.Password?.ToDecrypt(GuidConstants.EncryptionKey) : null;
 
                 using var domainEntry = new DirectoryEntry(
                     $"LDAP://{domainInfo.FQDN}:{domainInfo.Port}",
