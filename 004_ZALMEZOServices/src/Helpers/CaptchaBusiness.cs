@@ -47,22 +47,25 @@ namespace ZALMEZO.Services.Helpers
                 {
                     using (Graphics g = Graphics.FromImage(bitmap))
                     {
-                        g.FillRectangle(new SolidBrush(Color.White), 0, 0, this.imageWidth, this.imageHeight);
+                        using (SolidBrush background = new SolidBrush(Color.White))
+                            g.FillRectangle(background, 0, 0, this.imageWidth, this.imageHeight);
                         using (Font font = new Font(FontFamily.GenericSerif, 32, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Pixel))
                         {
                             for (int i = 0; i < captchaCodeLength; i++)
                             {
-                                // The upper bound of GetInt32 is exclusive, so the last character
-                                // of the alphabet is never chosen.
-                                captchaCode.Append("abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ123456789".Substring(RandomNumberGenerator.GetInt32(0, "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ123456789".Length - 1), 1));
+                                // The upper bound of GetInt32 is exclusive, so every character of
+                                // the alphabet can be chosen.
+                                captchaCode.Append("abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ123456789".Substring(RandomNumberGenerator.GetInt32(0, "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ123456789".Length), 1));
                                 // Each character advances 32 pixels to the right, so with the
                                 // default 150-pixel width and 4 characters the last one starts at
                                 // 96. It drops by a random 0 to 11 pixels.
-                                g.DrawString(captchaCode[captchaCode.Length - 1].ToString(), font, new SolidBrush(codeColor), (float)(i * 32), (float)rand.Next(0, 12));
+                                using (SolidBrush codeBrush = new SolidBrush(codeColor))
+                                    g.DrawString(captchaCode[captchaCode.Length - 1].ToString(), font, codeBrush, (float)(i * 32), (float)rand.Next(0, 12));
                             }
                         }
 
-                        using (Pen pen = new Pen(new SolidBrush(Color.YellowGreen), 1))
+                        using (SolidBrush noiseBrush = new SolidBrush(Color.YellowGreen))
+                        using (Pen pen = new Pen(noiseBrush, 1))
                         {
                             // Fifteen random lines and 100 random pixels are drawn in the code
                             // colour as noise.

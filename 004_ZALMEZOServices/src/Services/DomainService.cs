@@ -145,7 +145,7 @@ namespace ZALMEZO.Services.Services
 
                     var result = await _unitofwork.CommitChangesAsync();
                     var message = result == 1 ? MessageConstants.AddSuccess : MessageConstants.AddFail;
-                    return await Task.FromResult(new ResultItem(true, domainRes.ObjectGUID, message, HttpStatusCode.OK, string.Empty));
+                    return await Task.FromResult(new ResultItem(result == 1, domainRes.ObjectGUID, message, HttpStatusCode.OK, string.Empty));
 
                 }
                 else
@@ -153,8 +153,9 @@ namespace ZALMEZO.Services.Services
                     return new ResultItem(false, null, MessageConstants.DomainConnectionFail, HttpStatusCode.OK, "");
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Singleton<LogHelper>.Instance.WriteLog(System.Diagnostics.EventLogEntryType.Error, Common.Enums.EventLogCustomType.ExceptionError, ex.ToString());
                 return new ResultItem(false, null, MessageConstants.DomainConnectionFail, HttpStatusCode.OK, "");
             }
         }
@@ -184,7 +185,7 @@ namespace ZALMEZO.Services.Services
 
                 var result = await _unitofwork.CommitChangesAsync();
                 var message = result == 1 ? MessageConstants.UpdateSuccess : MessageConstants.UpdateFail;
-                return await Task.FromResult(new ResultItem(true, retVal, message, HttpStatusCode.OK, string.Empty));
+                return await Task.FromResult(new ResultItem(result == 1, retVal, message, HttpStatusCode.OK, string.Empty));
             }
             else
             {

@@ -37,7 +37,7 @@ namespace ZALMEZO.Services.Services
 
         /// <summary>
         /// Returns the role's assignments and fills in each one's search-base distinguished name
-        /// from the directory. Any exception after the role check is swallowed, and the maps
+        /// from the directory. Any exception after the role check is logged, and the maps
         /// collected so far are still returned as success.
         /// </summary>
         public async Task<ResultItem> GetRoleMapsByRoleGuid(string roleGuid)
@@ -94,8 +94,9 @@ namespace ZALMEZO.Services.Services
                         }
                     }
                 }
-            } catch (Exception)
+            } catch (Exception e)
             {
+                Singleton<LogHelper2>.Instance.WriteLog(EventLogEntryType.Warning, Common.Enums.EventLogCustomType.ErrorAdGetUsers, e.Message);
             }
 
             return new ResultItem(true, result);

@@ -80,11 +80,12 @@ namespace ZALMEZO.Services.Services
                 }
 
                 // Having no non-deleted roles gives a bare failure. An exception below gives the
-                // same result, so the two cases cannot be told apart.
+                // same result, and is logged.
                 return new ResultItem(false);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Singleton<LogHelper>.Instance.WriteLog(EventLogEntryType.Error, EventLogCustomType.RolesService, e.ToString());
 
                 return new ResultItem(false);
             }

@@ -180,7 +180,7 @@ namespace ZALMEZO.Services.Services
 
 
                 // The process for populating SearchBaseDistinguishedName
-                var entry = domainsDto.ToDirectoryEntry();
+                using var entry = domainsDto.ToDirectoryEntry();
 
                 if (entry is not null)
                 {
@@ -191,7 +191,7 @@ namespace ZALMEZO.Services.Services
                             // DN
                             var roleUserMap = item;
 
-                            var resultEntry = entry.ToFindOne("objectGUID", item.SearchBase.ToOctetString());
+                            using var resultEntry = entry.ToFindOne("objectGUID", item.SearchBase.ToOctetString());
 
                             if (resultEntry is not null)
                             {
@@ -216,8 +216,9 @@ namespace ZALMEZO.Services.Services
                 dataResult.Data = loginUserGroupItem;
                 return dataResult;
             }
-            catch
+            catch (Exception ex)
             {
+                Singleton<LogHelper>.Instance.WriteLog(EventLogEntryType.Error, EventLogCustomType.Login, ex.ToString());
                 return await Task.FromResult(new ResultItem(resultStatus: false,
                        data: null,
                        message: MessageConstants.InternalServerError,
@@ -259,7 +260,7 @@ namespace ZALMEZO.Services.Services
                 SearchResult result = searcher.FindOne();
                 if (result is null) return groupObjectGuids;
 
-                DirectoryEntry userEntry = result.GetDirectoryEntry();
+                using DirectoryEntry userEntry = result.GetDirectoryEntry();
                 // tokenGroups is a constructed attribute, so it must be requested explicitly
                 // through RefreshCache before it can be read.
                 userEntry.RefreshCache(new string[] { "tokenGroups" });
@@ -270,7 +271,7 @@ namespace ZALMEZO.Services.Services
 
                     // Each SID costs one more directory search, so the cost grows with the user's
                     // group count.
-                    var groupEntry = await GetGroupEntry(sid, domainEntry);
+                    using var groupEntry = await GetGroupEntry(sid, domainEntry);
 
                     if (groupEntry is not null && groupEntry.Properties.Contains("objectGUID") && groupEntry.Properties["objectGUID"].Value != null)
                     {
