@@ -34,7 +34,8 @@ namespace ZENRILIO.Example
             const string uninstall = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\";
             using (var machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
             {
-                foreach (var (key, name, version) in new[] { ("ZalmezoExampleSuite", "ZALMEZO Example Suite", "1.2.3"), ("ZalmezoExampleTools", "ZALMEZO Example Tools", "2.0.0") })
+                foreach (var (key, name, version) in new[] { ("ZalmezoExampleSuite", "ZALMEZO Example Suite", "1.2.3"), ("ZalmezoExampleTools", "ZALMEZO Example Tools", "2.0.0"),
+                             ("ZalmezoExampleAgent31", "ZALMEZO Example Agent", "3.1.0"), ("ZalmezoExampleAgent30", "ZALMEZO Example Agent", "3.0.200") })
                 {
                     using (var entry = machine.CreateSubKey(uninstall + key))
                     {
@@ -51,6 +52,9 @@ namespace ZENRILIO.Example
                 var (found, item) = shared.IsFoundOnRegUninstall(search);
                 Check($"Shared.IsFoundOnRegUninstall(\"{search}\")", expected, found ? item.DisplayName : null);
             }
+
+            // The oldest version, whatever the size of its parts.
+            Check("Shared.IsFoundOnRegUninstall(\"Agent\")", "3.0.200", shared.IsFoundOnRegUninstall("Agent").item?.DisplayVersion);
 
             var settings = Path.Combine(PathConstants.AppPath, FileConstants.BaseSettingsFileName);
             File.WriteAllText(settings, "{\"SiteName\":\"Example Site\",\"Company\":\"Example Company\"}");

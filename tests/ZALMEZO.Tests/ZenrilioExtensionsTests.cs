@@ -59,14 +59,17 @@ public class ZenrilioExtensionsTests
 
         encrypted[^1] ^= 0x20;
         Assert.False(encrypted.ToDecryptFile().returnResult);
+
+        var binary = new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x00, 0xFF, 0xC3 };
+        Assert.Equal(binary, binary.ToEncryptFile("pass1234", "signkey").returnValue.ToDecryptFile().returnValue);
     }
 
     [Fact]
     public void ToNaturalSort_OrdersNumbersByValue()
     {
-        var sorted = new List<string> { "item10", "item2", "item1", "alpha" }.ToNaturalSort();
+        var sorted = new List<string> { "item10", "item2", "item1", "alpha", "item" }.ToNaturalSort();
 
-        Assert.Equal(new[] { "alpha", "item1", "item2", "item10" }, sorted);
+        Assert.Equal(new[] { "alpha", "item", "item1", "item2", "item10" }, sorted);
     }
 }
 
@@ -105,14 +108,15 @@ public class BaseSettingsTests : IDisposable
     }
 
     [Fact]
-    public void ToEncrypt_WithTheEmptyKey_UsesTheCompanyOfBaseSettings()
+    public void ToEncrypt_WithTheEmptyKey_UsesTheKeySetting_NotTheCompanyOfBaseSettings()
     {
         try
         {
             File.WriteAllText(SettingsPath, "{\"Company\":\"Acme\"}");
             var cipher = "secret text".ToEncrypt();
 
-            Assert.Equal("secret text", cipher.ToDecrypt("Acme"));
+            Assert.Equal(cipher, cipher.ToDecrypt("Acme"));
+            Assert.Equal("secret text", cipher.ToDecrypt(Environment.GetEnvironmentVariable("ZALMEZO_ENCRYPTION_KEY")));
             Assert.Equal("secret text", cipher.ToDecrypt(""));
         }
         finally

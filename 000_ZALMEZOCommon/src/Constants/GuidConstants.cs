@@ -14,7 +14,7 @@ namespace ZALMEZO.Common.Constants
         /// The key of the product's encrypted settings (stored passwords): the setting
         /// ZALMEZO_ENCRYPTION_KEY of the machine, which the web API and the Windows service share.
         /// </summary>
-        public static string EncryptionKey => Environment.GetEnvironmentVariable("ZALMEZO_ENCRYPTION_KEY");
+        public static string EncryptionKey => ProductConstants.EncryptionKey;
 
         /// <summary>
         /// The version of the product that the licence server is asked about.

@@ -78,16 +78,16 @@ namespace ZENRILIO.Base
             var props = typeof(RegUninstallItem).GetProperties();
 
             var basePath = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
-            var localMachineKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryOsType);
-            var uninstallKey = localMachineKey.OpenSubKey(basePath);
+            using var localMachineKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryOsType);
+            using var uninstallKey = localMachineKey.OpenSubKey(basePath);
             var uninstallKeys = uninstallKey.GetSubKeyNames();
             var id = 0;
             foreach (var uninstallKeyName in uninstallKeys)
             {
                 // Opens a new base key for each entry; a missing entry makes subkey null and
                 // throws, which the caller catches.
-                var subkey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, registryOsType);
-                subkey = subkey.OpenSubKey($"{basePath}\\{uninstallKeyName}");
+                using var baseKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, registryOsType);
+                using var subkey = baseKey.OpenSubKey($"{basePath}\\{uninstallKeyName}");
                 var regitem = new RegUninstallItem();
                 id++;
                 foreach (var prop in props)
@@ -163,9 +163,8 @@ namespace ZENRILIO.Base
             var retNotContains = true;
             if (notcontains.Count() > 0)
             {
-                // Checks whether the excluded term starts with a display-name word, not the other
-                // way round.
-                retNotContains = notcontains.Count(a => displayNameArr.Any(b => a.ToLowerEng().StartsWith(b.ToLowerEng()))) == 0;
+                // Checks whether a display-name word starts with the excluded term, as "word%" does.
+                retNotContains = notcontains.Count(a => displayNameArr.Any(b => b.ToLowerEng().StartsWith(a.ToLowerEng()))) == 0;
             }
             return retReg && retStart && retEnd && retContains && retNotContains;
 
@@ -213,7 +212,9 @@ namespace ZENRILIO.Base
                         // Padding guarantees at least four parts even when DisplayVersion is empty
                         // or short.
                         var versionSrr = (filtereds[i].DisplayVersion + ".0.0.0.0").Replace("..", ".").TrimInLine().Trim().Split('.');
-                        var ms = 100L;
+                        // Each part weighs more than the largest value a version part can hold
+                        // (65535), so no part spills into the one above it.
+                        var ms = 100000L;
                         var crc = versionSrr[0].ToLongDef() * ms * ms * ms + versionSrr[1].ToLongDef() * ms * ms + versionSrr[2].ToLongDef() * ms + versionSrr[3].ToLongDef();
                         filtereds[i].VersionCRC = crc;
                     }

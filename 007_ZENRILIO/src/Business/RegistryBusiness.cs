@@ -20,11 +20,11 @@ namespace ZENRILIO.Business
             try
             {
                 var subPath = _basePath + "\\" + productGuid.ToString().ToUpper();
-                var regVersion = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
-                var registerKey = regVersion.OpenSubKey(subPath, true);
+                using var regVersion = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
+                using var registerKey = regVersion.OpenSubKey(subPath, true);
                 // CreateSubKey opens the key or creates it, so reading a setting can create an
                 // empty product key; this needs write access to HKLM.
-                var sa4ScClassKey = regVersion.CreateSubKey(subPath);
+                using var sa4ScClassKey = regVersion.CreateSubKey(subPath);
                 var objVal = sa4ScClassKey.GetValue(key);
                 // Any stored type is converted to its string form.
                 return objVal == null ? (true, defVal) : (true, Convert.ToString(objVal));
@@ -43,9 +43,9 @@ namespace ZENRILIO.Business
             try
             {
                 var subPath = _basePath + "\\" + productGuid.ToString().ToUpper();
-                var regVersion = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
-                var registerKey = regVersion.OpenSubKey(subPath, true);
-                var sa4ScClassKey = regVersion.CreateSubKey(subPath);
+                using var regVersion = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry64);
+                using var registerKey = regVersion.OpenSubKey(subPath, true);
+                using var sa4ScClassKey = regVersion.CreateSubKey(subPath);
                 sa4ScClassKey.SetValue(key, val);
                 return (true, val);
             }

@@ -257,7 +257,7 @@ namespace ZENRILIO.Extensions {
         /// <param name="str"></param>
         /// <returns></returns>
         public static byte[] ToByteArray(this string str) {
-            ASCIIEncoding encoding = new ASCIIEncoding();
+            UTF8Encoding encoding = new UTF8Encoding();
             return encoding.GetBytes(str);
         }
 

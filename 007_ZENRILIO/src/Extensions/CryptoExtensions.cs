@@ -17,7 +17,7 @@ namespace ZENRILIO.Extensions {
         /// <returns></returns>
         public static string ToEncrypt(this string str, string secretKey = "") {
             if (ZENRILIO.Extensions.StringExtensions.IsNullOrEmpty(secretKey)) {
-                secretKey = Singleton<Shared>.Instance.GetBaseSettings().Company;
+                secretKey = Constants.ProductConstants.EncryptionKey;
             }
 
             return Singleton<Helpers.CryptoHelper>.Instance.EncryptStringAES(str, secretKey);
@@ -32,7 +32,7 @@ namespace ZENRILIO.Extensions {
         public static string ToDecrypt(this string str, string secretKey = "") {
             try {
                 if (ZENRILIO.Extensions.StringExtensions.IsNullOrEmpty(secretKey)) {
-                    secretKey = Singleton<Shared>.Instance.GetBaseSettings().Company;
+                    secretKey = Constants.ProductConstants.EncryptionKey;
                 }
 
                 return Singleton<Helpers.CryptoHelper>.Instance.DecryptStringAES(str, secretKey);

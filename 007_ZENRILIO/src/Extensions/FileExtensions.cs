@@ -254,7 +254,8 @@ namespace ZENRILIO.Extensions {
                 return null;
             }
 
-            return content.ToByteArray().ToEncryptFile(password, signSecret).returnValue;
+            var encrypted = content.ToByteArray().ToEncryptFile(password, signSecret);
+            return encrypted.returnResult ? encrypted.returnValue : null;
         }
 
         /// <summary>
@@ -272,6 +273,7 @@ namespace ZENRILIO.Extensions {
             StreamReader sReader = null;
             CryptoStream crypto = null;
             var sReaderResult = string.Empty;
+            var plainBytes = new byte[0];
 
             try {
                 StringBuilder insignature = new StringBuilder();
@@ -358,9 +360,11 @@ namespace ZENRILIO.Extensions {
                 byte[] key = new UnicodeEncoding().GetBytes(inspsw.ToString());
                 var rijndael = new RijndaelManaged();
 
+                // The plain bytes are taken as they are, so binary content comes back unchanged.
                 using (crypto = new CryptoStream(fs, rijndael.CreateDecryptor(key, key), CryptoStreamMode.Read)) {
-                    using (sReader = new StreamReader(crypto)) {
-                        sReaderResult = sReader.ReadToEnd();
+                    using (var plain = new MemoryStream()) {
+                        crypto.CopyTo(plain);
+                        plainBytes = plain.ToArray();
                     }
                 }
 
@@ -385,7 +389,7 @@ namespace ZENRILIO.Extensions {
                 }
             }
 
-            return (returnValue, message, Encoding.UTF8.GetBytes(sReaderResult));
+            return (returnValue, message, plainBytes);
         }
 
         /// <summary>
@@ -396,9 +400,9 @@ namespace ZENRILIO.Extensions {
         /// <returns></returns>
         public static bool ByteArrayToFile(this byte[] byteArray, string fileName) {
             try {
-                FileStream fStream = new FileStream(fileName, FileMode.Create, FileAccess.Write);
-                fStream.Write(byteArray, 0, byteArray.Length);
-                fStream.Close();
+                using (FileStream fStream = new FileStream(fileName, FileMode.Create, FileAccess.Write)) {
+                    fStream.Write(byteArray, 0, byteArray.Length);
+                }
                 return true;
             }
             catch {

@@ -35,10 +35,10 @@ namespace ZENRILIO.Extensions {
             }
 
             if (y1.Length > x1.Length)
-                return 1;
+                return -1;
 
             if (x1.Length > y1.Length)
-                return -1;
+                return 1;
 
             return 0;
         }
