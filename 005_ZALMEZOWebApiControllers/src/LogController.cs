@@ -39,7 +39,7 @@ namespace ZALMEZO.Web.Api.Controllers
 		[Route("/HandleExceptionError")]
 		public IActionResult HandleExceptionError([FromServices] IHostEnvironment hostEnvironment)
 		{
-			var jsonSerilize = Singleton<JsonHelper>.Instance.SerializeObject(HttpContext.Features.Get<IExceptionHandlerFeature>().Error, false);
+			var jsonSerilize = Singleton<JsonHelper>.Instance.SerializeObject(HttpContext.Features.Get<IExceptionHandlerFeature>()?.Error, false);
 
 			Singleton<LogHelper>.Instance.WriteLog(EventLogEntryType.Error, EventLogCustomType.ZALMEZOSystemError, jsonSerilize);
 
@@ -98,7 +98,7 @@ namespace ZALMEZO.Web.Api.Controllers
 			entity.IsEnabled = 1;
 			entity.IsDeleted = 0;
 			entity.CreatedAt = DateTime.UtcNow;
-			entity.CreatedBy = SessionHelper.User.User.ObjectGuid;
+			entity.CreatedBy = SessionHelper.User?.User?.ObjectGuid ?? Guid.Empty;
 
 			if (entity.CreatedBy == Guid.Empty)
 			{

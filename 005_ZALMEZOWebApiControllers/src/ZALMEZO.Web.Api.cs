@@ -156,6 +156,12 @@ namespace ZALMEZO.Web.Api.Controllers
         {
             try
             {
+                // Organisation-wide settings, so root or administrators only, as the other settings.
+                if (!SessionHelper.User.Roles.Any(a => a.RoleGuid == ScopeConstants.RoleRoot || a.RoleGuid == ScopeConstants.RoleAdministrators))
+                {
+                    return new PowerShellResultItem<ExchangeActiveSyncOrganizationSettingsItem>(false, null, MessageConstants.YouAreNotAuthorized);
+                }
+
                 var resultItem = await exchangeService.CheckWindowsServiceAsync(SessionHelper.GeneralSettings.WindowsServiceName);
                 if (!resultItem.IsOk) { return new PowerShellResultItem<ExchangeActiveSyncOrganizationSettingsItem>(resultItem.IsOk, null, resultItem.Message); }
 
@@ -328,7 +334,7 @@ namespace ZALMEZO.Web.Api.Controllers
 				}
 
 				var result = connection.AdditionalMessage.Deserialize<PowerShellResultItem<string>>();
-				result.Message = MessageConstants.DeviceStateChangeSuccessMessage;
+				result.Message = result.IsOk ? MessageConstants.DeviceStateChangeSuccessMessage : result.Message;
 				return await Task.FromResult(result);
 			}
 			catch (Exception ex)
@@ -350,6 +356,12 @@ namespace ZALMEZO.Web.Api.Controllers
         {
             try
             {
+                // Removes devices across the organisation, so root or administrators only.
+                if (!SessionHelper.User.Roles.Any(a => a.RoleGuid == ScopeConstants.RoleRoot || a.RoleGuid == ScopeConstants.RoleAdministrators))
+                {
+                    return new PowerShellResultItem<string>(false, null, MessageConstants.YouAreNotAuthorized);
+                }
+
                 var resultItem = await exchangeService.CheckWindowsServiceAsync(SessionHelper.GeneralSettings.WindowsServiceName);
                 if (!resultItem.IsOk) { return resultItem; }
 

@@ -113,6 +113,7 @@ public class ExchangeApiTests : IClassFixture<WindowsServiceFixture>
         Assert.True(IsOk(await Post(root, "Settings/ExchangeSettingsGetActiveOrganizationApply", new { deviceAccessLevel = "Block", message = "No", adminMailRecipients = "sec@corp.example" })));
         Assert.Equal("sec@corp.example", (await Get(root, "Settings/ExchangeSettingsGetActiveOrganization")).GetProperty("data").GetProperty("adminMailRecipients").GetString());
 
+        Assert.False(IsOk(await Post(await api.RoleClient(ScopeConstants.RoleHelpDeskOperator), "Exchange/SetActiveSyncOrganizationSettings", new { defaultAccessLevel = "Allow", userMailInsert = "", adminMailRecipients = "it@corp.example" })));
         var refused = await Post(root, "Settings/ExchangeSettingsGetActiveOrganizationApply", new { deviceAccessLevel = "Allow", message = "", adminMailRecipients = "not-an-address" });
         Assert.Equal("Invalid Email Data", refused.GetProperty("message").GetString());
         Assert.Equal("Block", Store().GetProperty("OrganizationSettings").GetProperty("DefaultAccessLevel").GetString());
@@ -161,6 +162,7 @@ public class ExchangeApiTests : IClassFixture<WindowsServiceFixture>
     {
         var root = await Root();
 
+        Assert.False(IsOk(await Post(await api.RoleClient(ScopeConstants.RoleHelpDeskOperator), "Exchange/RemoveOldDevices", new { month = 3 })));
         Assert.Equal("1 items removed", (await Post(root, "Exchange/RemoveOldDevices", new { month = 3 })).GetProperty("message").GetString());
         var applied = await Post(root, "Settings/ExchangeSettingsOldDeviceDeleteApply", new { settingsGUID = GuidConstants.ExchangeDeleteOldDevicesSettingsGuid, settingsName = "x", groupType = 3, isEnabled = 1, createdAt = DateTime.Now, json = "{\"Month\":3}" });
         Assert.Equal("0 items removed", applied.GetProperty("message").GetString());
