@@ -372,7 +372,8 @@ namespace ZALMEZO.Exchange
                             try
                             {
                                 powerShellInstance.Commands.Clear();
-                                powerShellInstance.AddCommand("Remove-MobileDevice").AddParameter("Identity", identity).AddParameter("Confirm", false);
+                                // ErrorAction Stop, so a failed removal throws and is counted as an error.
+                                powerShellInstance.AddCommand("Remove-MobileDevice").AddParameter("Identity", identity).AddParameter("Confirm", false).AddParameter("ErrorAction", "Stop");
                                 powerShellInstance.Invoke();
                                 deletedCount++;
 
@@ -514,9 +515,8 @@ namespace ZALMEZO.Exchange
                     device.DeviceId = Convert.ToString(MobileDevice.Properties["DeviceId"].Value);
                     device.DeviceModel = Convert.ToString(MobileDevice.Properties["DeviceModel"].Value);
                     device.DeviceAccessState = Convert.ToString(MobileDevice.Properties["DeviceAccessState"].Value);
-                    // Parses with the current culture; a null FirstSyncTime becomes an empty
-                    // string and throws, failing the whole call.
-                    device.FirstSyncTime = DateTime.Parse(Convert.ToString(MobileDevice.Properties["FirstSyncTime"].Value));
+                    // Parses with the current culture; a device that never synced has none.
+                    device.FirstSyncTime = MobileDevice.Properties["FirstSyncTime"].Value == null ? null : DateTime.Parse(Convert.ToString(MobileDevice.Properties["FirstSyncTime"].Value));
                     device.DeviceType = Convert.ToString(MobileDevice.Properties["DeviceType"].Value);
                     device.UserDisplayName = Convert.ToString(MobileDevice.Properties["UserDisplayName"].Value);
                     device.DeviceAccessStateReason = Convert.ToString(MobileDevice.Properties["DeviceAccessStateReason"].Value);
@@ -804,8 +804,8 @@ namespace ZALMEZO.Exchange
             return new PowerShellResultItem<string>(true, string.Empty, string.Empty, 0);
         }
         /// <summary>
-        /// Removes only the stored session; errors are swallowed so disposal never throws, and the
-        /// PowerShell instance itself is not disposed.
+        /// Removes the stored session, then disposes the PowerShell instance; errors of the removal
+        /// are swallowed so disposal never throws.
         /// </summary>
         public void Dispose()
         {
@@ -817,6 +817,7 @@ namespace ZALMEZO.Exchange
                 }
             }
             catch { }
+            powerShellInstance.Dispose();
 
         }
     }

@@ -79,6 +79,11 @@ public class ExchangeHelperTests : IDisposable
         var helper = Connected();
 
         Assert.Single(helper.GetMobileDevices(new ExchangeMobileDevicesSearchItem { ResultSize = 1 }).Data);
+        // A device that never synced is listed too.
+        var saved = Store();
+        saved["Devices"][2]["FirstSyncTime"] = null;
+        File.WriteAllText(store, saved.ToJsonString());
+        Assert.Null(Assert.Single(helper.GetMobileDevices(new ExchangeMobileDevicesSearchItem { DeviceId = "IPAD1" }).Data).FirstSyncTime);
         var none = helper.GetMobileDevices(new ExchangeMobileDevicesSearchItem { DeviceId = "NOPE" });
         Assert.True(none.IsOk);
         Assert.Equal(-1, none.ProcessCode);

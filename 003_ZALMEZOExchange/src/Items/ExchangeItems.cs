@@ -29,7 +29,7 @@ namespace ZALMEZO.Exchange
         public string DeviceId { get; set; }
         public string DeviceModel { get; set; }
         public string DeviceAccessState { get; set; }
-        public DateTime FirstSyncTime { get; set; }
+        public DateTime? FirstSyncTime { get; set; }
         public string DeviceType { get; set; }
         public string UserDisplayName { get; set; }
         public string DeviceAccessStateReason { get; set; }
