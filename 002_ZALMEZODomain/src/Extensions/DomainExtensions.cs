@@ -30,9 +30,8 @@ public static class DomainExtensions
                 StringExtensions.IsNotNullOrEmpty(domainInfo.UserName) ? domainInfo.UserName : null,
                 StringExtensions.IsNotNullOrEmpty(domainInfo.Password) ? domainInfo.Password : null,
                 authType);
-            // This path omits the port, so the default LDAP port is used even when the domain is
-            // configured with another.
-            using var directoryEntry = new DirectoryEntry($"LDAP://{domainInfo.FQDN}/cn=Partitions,cn=Configuration,{rootDir.Properties["distinguishedName"].Value}",
+            // The same server and port as the root entry.
+            using var directoryEntry = new DirectoryEntry($"LDAP://{domainInfo.FQDN}:{domainInfo.Port}/cn=Partitions,cn=Configuration,{rootDir.Properties["distinguishedName"].Value}",
                 StringExtensions.IsNotNullOrEmpty(domainInfo.UserName) ? domainInfo.UserName : null,
                 StringExtensions.IsNotNullOrEmpty(domainInfo.Password) ? domainInfo.Password : null,
                 authType);
@@ -42,7 +41,7 @@ public static class DomainExtensions
                 SearchScope = SearchScope.Subtree
             };
             searcher.PropertiesToLoad.Add("nETBIOSName");
-            var result = searcher.FindAll();
+            using var result = searcher.FindAll();
             // Only the first match is read; a crossRef without nETBIOSName throws and falls into
             // the catch.
             return result.Count == 0 ? null : result[0].Properties["nETBIOSName"][0].ToString();

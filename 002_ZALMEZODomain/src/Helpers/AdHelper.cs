@@ -35,7 +35,7 @@ public class AdHelper
                 domainInfo.Password = domainInfo.Password.ToDecrypt(GuidConstants.EncryptionKey);
             }
 
-            var directoryEntry = withoutCredentials
+            using var directoryEntry = withoutCredentials
                 ? new DirectoryEntry($"LDAP://{domainInfo.FQDN}:{domainInfo.Port}", null, null, authType)
                 : new DirectoryEntry($"LDAP://{domainInfo.FQDN}:{domainInfo.Port}",
                     domainInfo.UserName,
