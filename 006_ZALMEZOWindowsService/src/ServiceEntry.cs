@@ -66,7 +66,7 @@ namespace ZALMEZO.WindowsService
         /// <summary>
         /// Fetches the schedule settings on each tick and, at minute 0 of the configured hour, asks
         /// the web service to remove devices older than the configured month count. Any failure
-        /// while parsing or posting is swallowed, so the next tick simply tries again.
+        /// while parsing or posting is logged, and the next tick simply tries again.
         /// </summary>
         private void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
@@ -89,11 +89,11 @@ namespace ZALMEZO.WindowsService
                             // 0 gives 3.
                             int hour = exchangeScheduleJobSettingsDto.Hour;
                             hour += exchangeScheduleJobSettingsDto.Zone == 1 ? 12 : 0;
-                            // Hour 12 with Zone 1 would give 24, which DateTime.Hour never
-                            // reaches, so it is folded back to 12 (noon).
-                            if (hour == 24)
+                            // Hour 12 starts its half of the day: with Zone 0 it is midnight (0),
+                            // with Zone 1 noon (12).
+                            if (exchangeScheduleJobSettingsDto.Hour == 12)
                             {
-                                hour = 12;
+                                hour -= 12;
                             }
                             if (DateTime.Now.Hour == hour)
                             {
@@ -107,6 +107,9 @@ namespace ZALMEZO.WindowsService
                                     // OnStop, so it grows by one entry per run while the service
                                     // is running.
                                     string timeFlag = $"{DateTime.Now.Year}-{DateTime.Now.Month}-{DateTime.Now.Day}-{DateTime.Now.Hour}";
+                                    // Ticks may overlap on pool threads, so the check and the add
+                                    // are made under one lock.
+                                    lock (timeFlags)
                                     if (!timeFlags.Contains(timeFlag))
                                     {
                                         // The flag is added before the POST, so a failed POST is
@@ -128,7 +131,10 @@ namespace ZALMEZO.WindowsService
                         }
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    LogHelper.Instance.Write(ex.Message, 7003, System.Diagnostics.EventLogEntryType.Error, ex, "Timer_Elapsed");
+                }
             }
         }
 
@@ -377,7 +383,8 @@ namespace ZALMEZO.WindowsService
             timer.Stop();
             // Clearing the flags means a stop followed by a start within minute 0 of the scheduled
             // hour can trigger the removal again.
-            timeFlags.Clear();
+            lock (timeFlags)
+                timeFlags.Clear();
         }
 
         #endregion /Methods
