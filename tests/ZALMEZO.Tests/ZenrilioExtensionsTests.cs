@@ -116,7 +116,7 @@ public class BaseSettingsTests : IDisposable
             var cipher = "secret text".ToEncrypt();
 
             Assert.Equal(cipher, cipher.ToDecrypt("Acme"));
-            Assert.Equal("secret text", cipher.ToDecrypt(Environment.GetEnvironmentVariable("ZALMEZO_ENCRYPTION_KEY")));
+            Assert.Equal("secret text", cipher.ToDecrypt(ProductConstants.EncryptionKey));
             Assert.Equal("secret text", cipher.ToDecrypt(""));
         }
         finally

@@ -593,12 +593,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                         System.Net.HttpStatusCode.OK, string.Empty));
                 }
             }
-            // A helpdesk operator without the administrator role may change only devices whose owner
-            // lies under one of his roles' search bases; a role with no search base reaches the
-            // whole domain, as in GetDevices.
-            else if (!SessionHelper.User.Roles.Any(a => a.RoleGuid == ScopeConstants.RoleAdministrators
-                         || (a.RoleGuid == ScopeConstants.RoleHelpDeskOperator && (a.SearchBase.IsNullOrEmpty()
-                             || (!a.SearchBaseDistinguishedName.IsNullOrEmpty() && cn.EndsWith("," + a.SearchBaseDistinguishedName, StringComparison.OrdinalIgnoreCase))))))
+            else if (!MayChangeDeviceOf(cn))
             {
                 return await Task.FromResult(new ResultItem(false, null, MessageConstants.YouAreNotAuthorized,
                     System.Net.HttpStatusCode.OK, string.Empty));
@@ -683,12 +678,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                         System.Net.HttpStatusCode.OK, string.Empty));
                 }
             }
-            // A helpdesk operator without the administrator role may change only devices whose owner
-            // lies under one of his roles' search bases; a role with no search base reaches the
-            // whole domain, as in GetDevices.
-            else if (!SessionHelper.User.Roles.Any(a => a.RoleGuid == ScopeConstants.RoleAdministrators
-                         || (a.RoleGuid == ScopeConstants.RoleHelpDeskOperator && (a.SearchBase.IsNullOrEmpty()
-                             || (!a.SearchBaseDistinguishedName.IsNullOrEmpty() && cn.EndsWith("," + a.SearchBaseDistinguishedName, StringComparison.OrdinalIgnoreCase))))))
+            else if (!MayChangeDeviceOf(cn))
             {
                 return await Task.FromResult(new ResultItem(false, null, MessageConstants.YouAreNotAuthorized,
                     System.Net.HttpStatusCode.OK, string.Empty));
@@ -937,6 +927,19 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
             return await Task.FromResult(new ResultItem(false, null, e.ToString(),
                 System.Net.HttpStatusCode.OK, string.Empty));
         }
+    }
+
+    /// <summary>
+    /// For a signed-in administrator or helpdesk operator: whether he may change a device of the
+    /// owner with this distinguished name. A helpdesk operator without the administrator role
+    /// reaches only owners under one of his roles' search bases; a role with no search base reaches
+    /// the whole domain, as in GetDevices.
+    /// </summary>
+    private static bool MayChangeDeviceOf(string ownerDistinguishedName)
+    {
+        return SessionHelper.User.Roles.Any(a => a.RoleGuid == ScopeConstants.RoleAdministrators
+            || (a.RoleGuid == ScopeConstants.RoleHelpDeskOperator && (a.SearchBase.IsNullOrEmpty()
+                || (!a.SearchBaseDistinguishedName.IsNullOrEmpty() && ownerDistinguishedName.EndsWith("," + a.SearchBaseDistinguishedName, StringComparison.OrdinalIgnoreCase)))));
     }
 
     /// <summary>

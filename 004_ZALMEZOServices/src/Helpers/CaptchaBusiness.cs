@@ -50,6 +50,7 @@ namespace ZALMEZO.Services.Helpers
                         using (SolidBrush background = new SolidBrush(Color.White))
                             g.FillRectangle(background, 0, 0, this.imageWidth, this.imageHeight);
                         using (Font font = new Font(FontFamily.GenericSerif, 32, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Pixel))
+                        using (SolidBrush codeBrush = new SolidBrush(codeColor))
                         {
                             for (int i = 0; i < captchaCodeLength; i++)
                             {
@@ -59,8 +60,7 @@ namespace ZALMEZO.Services.Helpers
                                 // Each character advances 32 pixels to the right, so with the
                                 // default 150-pixel width and 4 characters the last one starts at
                                 // 96. It drops by a random 0 to 11 pixels.
-                                using (SolidBrush codeBrush = new SolidBrush(codeColor))
-                                    g.DrawString(captchaCode[captchaCode.Length - 1].ToString(), font, codeBrush, (float)(i * 32), (float)rand.Next(0, 12));
+                                g.DrawString(captchaCode[captchaCode.Length - 1].ToString(), font, codeBrush, (float)(i * 32), (float)rand.Next(0, 12));
                             }
                         }
 

@@ -270,9 +270,7 @@ namespace ZENRILIO.Extensions {
 
             var message = string.Empty;
             var returnValue = true;
-            StreamReader sReader = null;
             CryptoStream crypto = null;
-            var sReaderResult = string.Empty;
             var plainBytes = new byte[0];
 
             try {
@@ -375,11 +373,6 @@ namespace ZENRILIO.Extensions {
                 message = ex.Message;
             }
             finally {
-                if (sReader != null) {
-                    sReader.Close();
-                }
-                sReader?.Dispose();
-
                 if (crypto != null) {
                     crypto.Flush();
                 }
