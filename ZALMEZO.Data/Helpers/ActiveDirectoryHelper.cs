@@ -41,10 +41,10 @@ namespace ZALMEZO.Data.Helpers
                     };
 
                     // ad ldap sonuç
-                    var UserGivenNameResult = searcher.FindOne();
+                    var upnResult = searcher.FindOne();
 
                     // sonuç boşsa veya objectGUID boşsa başarısız olarak dön
-                    if (UserGivenNameResult is null || new Guid((Byte[])UserGivenNameResult.Properties["objectGUID"][0]) == Guid.Empty)
+                    if (upnResult is null || new Guid((Byte[])upnResult.Properties["objectGUID"][0]) == Guid.Empty)
                     {
                         // log yaz
                         Singleton<LogHelper>.Instance.WriteLog(EventLogEntryType.Error, EventLogCustomType.ActiveDirectory, "ObjectGUID is empty or sObj is empty");
@@ -54,7 +54,7 @@ namespace ZALMEZO.Data.Helpers
                     // sAMAccountName; the user's own password is checked by the bind below. If the
                     // attribute is missing the name becomes null and the ToString call below
                     // throws, which the catch turns into false.
-                    dto.Username = UserGivenNameResult.Properties.Contains("sAMAccountName") ? UserGivenNameResult.Properties["sAMAccountName"][0].ToString() : null;
+                    dto.Username = upnResult.Properties.Contains("sAMAccountName") ? upnResult.Properties["sAMAccountName"][0].ToString() : null;
                 }
 
                 // ad biding için bilgiler
@@ -75,10 +75,10 @@ namespace ZALMEZO.Data.Helpers
                 };
 
                 // ad sonuç
-                var cResult = directorySearcher.FindOne();
+                var userResult = directorySearcher.FindOne();
 
                 // sonuç boşsa veya objectGUID boşsa başarısız olarak dön
-                if (cResult is null || new Guid((Byte[])cResult.Properties["objectGUID"][0]) == Guid.Empty)
+                if (userResult is null || new Guid((Byte[])userResult.Properties["objectGUID"][0]) == Guid.Empty)
                 {
                     // log yaz
                     Singleton<LogHelper>.Instance.WriteLog(EventLogEntryType.Error, EventLogCustomType.ActiveDirectory, "cObject is null or objectGUID is empty");

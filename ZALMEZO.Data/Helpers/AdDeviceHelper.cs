@@ -118,17 +118,17 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
 
                     foreach (var user in users)
                     {
-                        using (var user1 =
+                        using (var userEntry =
                                ((SearchResult)user).GetDirectoryEntry())
                         {
                             // The device container is searched under the user's own entry, so only
                             // devices stored beneath that user are listed.
-                            var d1 = new DirectorySearcher(user1);
-                            d1.Filter = ZALMEZOConstants.Ldap.ExchangeActiveSyncDevicesFilter;
-                            d1.SearchScope = SearchScope.Subtree;
-                            using (var searcher1 = d1)
+                            var deviceSearcher = new DirectorySearcher(userEntry);
+                            deviceSearcher.Filter = ZALMEZOConstants.Ldap.ExchangeActiveSyncDevicesFilter;
+                            deviceSearcher.SearchScope = SearchScope.Subtree;
+                            using (deviceSearcher)
                             {
-                                var devices = searcher1.FindOne();
+                                var devices = deviceSearcher.FindOne();
                                 if (devices == null)
                                 {
                                     continue;
@@ -139,17 +139,17 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                                 foreach (var device in container.Children)
                                 {
                                     using var deviceEntry = (DirectoryEntry)device;
-                                    var ad2 = deviceEntry.ToMapDeviceObject();
-                                    if (user1.Properties[ZALMEZOConstants.Ldap.DisplayName].Count > 0)
+                                    var deviceItem = deviceEntry.ToMapDeviceObject();
+                                    if (userEntry.Properties[ZALMEZOConstants.Ldap.DisplayName].Count > 0)
                                     {
-                                        ad2.ExchUserDisplayName = Convert.ToString(user1.Properties[ZALMEZOConstants.Ldap.DisplayName][0]);
+                                        deviceItem.ExchUserDisplayName = Convert.ToString(userEntry.Properties[ZALMEZOConstants.Ldap.DisplayName][0]);
                                     }
-                                    else if (user1.Properties[ZALMEZOConstants.Ldap.Name].Count > 0)
+                                    else if (userEntry.Properties[ZALMEZOConstants.Ldap.Name].Count > 0)
                                     {
-                                        ad2.ExchUserDisplayName = Convert.ToString(user1.Properties[ZALMEZOConstants.Ldap.Name][0]);
+                                        deviceItem.ExchUserDisplayName = Convert.ToString(userEntry.Properties[ZALMEZOConstants.Ldap.Name][0]);
                                     }
 
-                                    if (ad2 != null)
+                                    if (deviceItem != null)
                                     {
                                         counter++;
                                         // The counter spans every root and user, so the result
@@ -160,7 +160,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                                             break;
                                         }
 
-                                        deviceItems.Add(ad2);
+                                        deviceItems.Add(deviceItem);
                                     }
                                 }
 
@@ -301,7 +301,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                     foreach (SearchResult device in devices)
                     {
                         using var deviceEntry = device.GetDirectoryEntry();
-                        var ad2 = deviceEntry.ToMapDeviceObject();
+                        var deviceItem = deviceEntry.ToMapDeviceObject();
                         // The distinguished name is cut at a comma twice to move from the device
                         // up through its container to the owning user; for
                         // "CN=dev,CN=ExchangeActiveSyncDevices,CN=John,DC=x", the result starts at
@@ -317,14 +317,14 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                         using var user = searcher.FindOne().GetDirectoryEntry();
                         if (user.Properties[ZALMEZOConstants.Ldap.DisplayName].Count > 0)
                         {
-                            ad2.ExchUserDisplayName = Convert.ToString(user.Properties[ZALMEZOConstants.Ldap.DisplayName][0]);
+                            deviceItem.ExchUserDisplayName = Convert.ToString(user.Properties[ZALMEZOConstants.Ldap.DisplayName][0]);
                         }
                         else if (user.Properties[ZALMEZOConstants.Ldap.Name].Count > 0)
                         {
-                            ad2.ExchUserDisplayName = Convert.ToString(user.Properties[ZALMEZOConstants.Ldap.Name][0]);
+                            deviceItem.ExchUserDisplayName = Convert.ToString(user.Properties[ZALMEZOConstants.Ldap.Name][0]);
                         }
 
-                        if (ad2 != null)
+                        if (deviceItem != null)
                         {
                             counter++;
                             if (counter > ZALMEZOConstants.Limit)
@@ -332,7 +332,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                                 break;
                             }
 
-                            deviceItems.Add(ad2);
+                            deviceItems.Add(deviceItem);
                         }
                     }
 
@@ -406,22 +406,22 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
             foreach (SearchResult device in devices)
             {
                 using var deviceEntry = device.GetDirectoryEntry();
-                var ad2 = deviceEntry.ToMapDeviceObject();
+                var deviceItem = deviceEntry.ToMapDeviceObject();
                 var cn = Convert.ToString(device.Properties["distinguishedName"][0]).LeftOrRight(',').LeftOrRight(',');
                 searcher.Filter = $"({ZALMEZOConstants.Ldap.DistName}={EscapeLdapValue(cn)})";
                 using var user = searcher.FindOne().GetDirectoryEntry();
                 if (user.Properties[ZALMEZOConstants.Ldap.DisplayName].Count > 0)
                 {
-                    ad2.ExchUserDisplayName = Convert.ToString(user.Properties[ZALMEZOConstants.Ldap.DisplayName][0]);
+                    deviceItem.ExchUserDisplayName = Convert.ToString(user.Properties[ZALMEZOConstants.Ldap.DisplayName][0]);
                 }
                 else if (user.Properties[ZALMEZOConstants.Ldap.Name].Count > 0)
                 {
-                    ad2.ExchUserDisplayName = Convert.ToString(user.Properties[ZALMEZOConstants.Ldap.Name][0]);
+                    deviceItem.ExchUserDisplayName = Convert.ToString(user.Properties[ZALMEZOConstants.Ldap.Name][0]);
                 }
 
-                if (ad2 != null)
+                if (deviceItem != null)
                 {
-                    deviceItems.Add(ad2);
+                    deviceItems.Add(deviceItem);
                 }
             }
 
@@ -487,8 +487,8 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
             }
 
             var deviceEntry = deviceResult.GetDirectoryEntry();
-            var ad = ((DirectoryEntry)deviceEntry).ToMapDeviceObject();
-            return await Task.FromResult(new ResultItem(true, ad, string.Empty,
+            var deviceItem = deviceEntry.ToMapDeviceObject();
+            return await Task.FromResult(new ResultItem(true, deviceItem, string.Empty,
                 System.Net.HttpStatusCode.OK, string.Empty));
         }
         catch (Exception e)
@@ -870,8 +870,8 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                         // FindUserRecursive resolves the user for each result, so device matches
                         // are mapped as their owners; a null result is skipped and not counted.
                         using var entry = user.GetDirectoryEntry();
-                        using var user1 = entry.FindUserRecursive();
-                        if (user1 != null)
+                        using var userEntry = entry.FindUserRecursive();
+                        if (userEntry != null)
                         {
                             counter++;
                             if (counter > ZALMEZOConstants.Limit)
@@ -879,7 +879,7 @@ public class AdDeviceHelper: Singleton<AdDeviceHelper>
                                 break;
                             }
 
-                            userItems.Add(user1.ToMapUserObject());
+                            userItems.Add(userEntry.ToMapUserObject());
                         }
                     }
 

@@ -29,7 +29,7 @@ namespace ZALMEZO.Data.Repositories
 
                 // OrderNum and ReportGuid are read with .Value, so a null in either throws before
                 // anything is added and comes back as a failed result.
-                var add = new t_ReportLookup()
+                var reportLookup = new t_ReportLookup()
                 {
                     CreatedAt = DateTime.Now,
                     CreatedBy = SessionHelper.User.User.ObjectGuid,
@@ -38,9 +38,9 @@ namespace ZALMEZO.Data.Repositories
                     ReportGuid = report.ReportGuid.Value
                 };
 
-                await _context.t_ReportLookup.AddAsync(add).ConfigureAwait(false);
+                await _context.t_ReportLookup.AddAsync(reportLookup).ConfigureAwait(false);
 
-                var add2 = new t_ReportFiles()
+                var reportFile = new t_ReportFiles()
                 {
                     CreatedAt = DateTime.Now,
                     CreatedBy = SessionHelper.User.User.ObjectGuid,
@@ -48,7 +48,7 @@ namespace ZALMEZO.Data.Repositories
                     ReportByte = report.ReportByte,
                 };
 
-                await _context.t_ReportFiles.AddAsync(add2).ConfigureAwait(false);
+                await _context.t_ReportFiles.AddAsync(reportFile).ConfigureAwait(false);
 
                 // One SaveChangesAsync writes both rows, so a template is never saved without its
                 // file inside the scope.
@@ -145,7 +145,7 @@ namespace ZALMEZO.Data.Repositories
                     ProccessName = "Block"
                 });
 
-                var search_item = new FRProccessReportSearchItem()
+                var searchItem = new FRProccessReportSearchItem()
                 {
                     DeviceList = logs.Select(a => new FRDeviceDto() { Id = a.DeviceName, DeviceName = a.DeviceName }).GroupBy(x => new { x.Id, x.DeviceName }).Select(g => g.FirstOrDefault()!).ToList()!,
                     DeviceOwnerList = logs.Select(a => new FRDeviceOwnerDto() { Id = a.DeviceOwner, DeviceOwnerName = a.DeviceOwner }).GroupBy(x => new { x.Id, x.DeviceOwnerName }).Select(g => g.FirstOrDefault()!).ToList()!,
@@ -153,7 +153,7 @@ namespace ZALMEZO.Data.Repositories
                     ProccessList = ProccessList
                 };
 
-                return await Task.FromResult(new ResultItem(true, search_item, string.Empty, HttpStatusCode.OK));
+                return await Task.FromResult(new ResultItem(true, searchItem, string.Empty, HttpStatusCode.OK));
             }
             catch (Exception ex)
             {
