@@ -23,6 +23,8 @@ class Gateway(BaseHTTPRequestHandler):
         self.send_response(status)
         self.send_header("Content-Type", content_type)
         self.send_header("Content-Length", str(len(data)))
+        # Each answer closes its connection, so a client never sends the next request on a closed one.
+        self.send_header("Connection", "close")
         self.end_headers()
         self.wfile.write(data)
 
