@@ -53,7 +53,7 @@ namespace ZALMEZO.Exchange
 
             // The stored password is decrypted with the key of the setting ZALMEZO_ENCRYPTION_KEY,
             // the one it is encrypted with.
-            PowerShellResultItem<string> sessionResult = SetSession(loginExchangeItem.UserName, loginExchangeItem.Password.ToDecrypt2(ZALMEZO.Common.Constants.GuidConstants.EncryptionKey), loginExchangeItem.ExchangeUrl, loginExchangeItem.AuthenticationType, setSession);
+            PowerShellResultItem<string> sessionResult = SetSession(loginExchangeItem.UserName, loginExchangeItem.Password.ToDecrypt(ZALMEZO.Common.Constants.GuidConstants.EncryptionKey), loginExchangeItem.ExchangeUrl, loginExchangeItem.AuthenticationType, setSession);
             // Only success or failure is passed on; the opened session itself is never returned to
             // the caller.
             if (sessionResult.IsOk)
