@@ -24,7 +24,7 @@ namespace ZALMEZO.Services.Helpers
                 // going to the cache.
                 context.Items["LoginUserGroupItem"] = loginUserGroupItem;
 
-                CachedItem<LoginUserGroupItem> settingCache3 = new CachedItem<LoginUserGroupItem>(cachedKey, loginUserGroupItem, CacheDurationEnum.Microsoft);
+                CachedItem<LoginUserGroupItem> userCache = new CachedItem<LoginUserGroupItem>(cachedKey, loginUserGroupItem, CacheDurationEnum.Microsoft);
 
                 return new ResultItem(resultStatus: true,
                 data: null,

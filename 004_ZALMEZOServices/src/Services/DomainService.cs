@@ -220,9 +220,9 @@ namespace ZALMEZO.Services.Services
                 return new ResultItem(false, null, MessageConstants.YouAreNotAuthorized, HttpStatusCode.Unauthorized, "-1");
             }
 
-            var resuldt = await AdHelper.ValidateDomain(obj.ToMap<t_Domains>());
+            var validatedDomain = await AdHelper.ValidateDomain(obj.ToMap<t_Domains>());
 
-            if (resuldt != null)
+            if (validatedDomain != null)
             {
                 return await Task.FromResult(new ResultItem(true, null, MessageConstants.DomainConnectionSuccess, HttpStatusCode.OK, string.Empty));
             }
@@ -281,9 +281,9 @@ namespace ZALMEZO.Services.Services
                 }
 
                 context.Password = context.Password.ToDecrypt(GuidConstants.EncryptionKey);
-                var resuldtDto = context.ToMap<t_DomainsDto>();
+                var domainDto = context.ToMap<t_DomainsDto>();
 
-                return await Task.FromResult(new ResultItem(true, resuldtDto, MessageConstants.DomainConnectionSuccess, HttpStatusCode.OK, string.Empty));
+                return await Task.FromResult(new ResultItem(true, domainDto, MessageConstants.DomainConnectionSuccess, HttpStatusCode.OK, string.Empty));
             }
             catch
             {

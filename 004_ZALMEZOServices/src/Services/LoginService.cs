@@ -250,21 +250,21 @@ namespace ZALMEZO.Services.Services
                     Singleton<LogHelper>.Instance.WriteLog(System.Diagnostics.EventLogEntryType.Warning, EventLogCustomType.LoginTokenCheckFalse, "token result is false");
                     return await Task.FromResult(result);
                 }
-                ResultItem res2 = new ResultItem(true, token.Item1);
-                var oEventLog2 = new t_EventLogs();
-                oEventLog2.LookupGuid = LookupConstants.LoginLogs;
-                oEventLog2.UserName = obj.Username.ToNullShow("System");
-                oEventLog2.EventTitle = "User Login";
-                oEventLog2.EventDescription = "Success";
-                oEventLog2.IPAddress = SessionHelper.GetIp();
-                oEventLog2.IsSuccess = 1;
-                oEventLog2.IsEnabled = 1;
-                oEventLog2.IsDeleted = 0;
-                oEventLog2.CreatedAt = DateTime.UtcNow;
-                oEventLog2.CreatedBy = LookupConstants.SystemGuid;
-                oEventLog2.EventHash = oEventLog2.ToEventHash("");
-                await new EventLogsService(_unitofwork, _mapper).Add(oEventLog2);
-                return await Task.FromResult(res2);
+                ResultItem tokenResult = new ResultItem(true, token.Item1);
+                var loginEventLog = new t_EventLogs();
+                loginEventLog.LookupGuid = LookupConstants.LoginLogs;
+                loginEventLog.UserName = obj.Username.ToNullShow("System");
+                loginEventLog.EventTitle = "User Login";
+                loginEventLog.EventDescription = "Success";
+                loginEventLog.IPAddress = SessionHelper.GetIp();
+                loginEventLog.IsSuccess = 1;
+                loginEventLog.IsEnabled = 1;
+                loginEventLog.IsDeleted = 0;
+                loginEventLog.CreatedAt = DateTime.UtcNow;
+                loginEventLog.CreatedBy = LookupConstants.SystemGuid;
+                loginEventLog.EventHash = loginEventLog.ToEventHash("");
+                await new EventLogsService(_unitofwork, _mapper).Add(loginEventLog);
+                return await Task.FromResult(tokenResult);
 
             }
             catch (Exception ex)

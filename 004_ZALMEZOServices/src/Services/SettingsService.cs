@@ -90,8 +90,8 @@ namespace ZALMEZO.Services.Services
                 return new ResultItem(false, null, MessageConstants.YouAreNotAuthorized, System.Net.HttpStatusCode.Unauthorized, "-1");
             }
 
-            var ressetttings = (await _unitofwork.SettingsRepository.GetAllAsync(a => a.Id == obj.Id)).FirstOrDefault();
-            var oldSettings = JsonHelper.Instance.DeserizalizeObject<NotificationSettingsItem>(ressetttings.JSON);
+            var storedSettings = (await _unitofwork.SettingsRepository.GetAllAsync(a => a.Id == obj.Id)).FirstOrDefault();
+            var oldSettings = JsonHelper.Instance.DeserizalizeObject<NotificationSettingsItem>(storedSettings.JSON);
             var newSettings = JsonHelper.Instance.DeserizalizeObject<NotificationSettingsItem>(obj.JSON);
 
             if (oldSettings.UserPassword.ToDecrypt() == newSettings.UserPassword || oldSettings.UserPassword.ToHash() == newSettings.UserPassword)
@@ -895,21 +895,21 @@ namespace ZALMEZO.Services.Services
                 return newAssetsResult;
             }
 
-            var screenSettingItemm = _mapper.Map<ScreenPersonalizationItem>(screenPersonalizationDto);
+            var screenPersonalizationItem = _mapper.Map<ScreenPersonalizationItem>(screenPersonalizationDto);
 
             if (screenPersonalizationDto.LogoBase != null)
             {
-                screenSettingItemm.LogoBase = ConvertToBase64(screenPersonalizationDto.LogoBase);
+                screenPersonalizationItem.LogoBase = ConvertToBase64(screenPersonalizationDto.LogoBase);
             }
 
             if (screenPersonalizationDto.Background != null)
             {
-                screenSettingItemm.Background = ConvertToBase64(screenPersonalizationDto.Background);
+                screenPersonalizationItem.Background = ConvertToBase64(screenPersonalizationDto.Background);
             }
 
             if (screenPersonalizationDto.Favicon != null)
             {
-                screenSettingItemm.Favicon = ConvertToBase64(screenPersonalizationDto.Favicon);
+                screenPersonalizationItem.Favicon = ConvertToBase64(screenPersonalizationDto.Favicon);
             }
 
             t_SettingsDto t_Settings = new t_SettingsDto()
@@ -917,7 +917,7 @@ namespace ZALMEZO.Services.Services
                 SettingsGUID = GuidConstants.ScreenPersonalization,
                 SettingsName = "PersonelizationSettings",
                 GroupType = SettingGroupTypeEnum.ZALMEZO,
-                JSON = JsonHelper.Instance.SerializeObject(screenSettingItemm, true),
+                JSON = JsonHelper.Instance.SerializeObject(screenPersonalizationItem, true),
                 IsDeleted = 0,
                 IsEnabled = 1,
                 CreatedAt = DateTime.Now,
