@@ -5,6 +5,6 @@
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")/.." && pwd)"
 source "$ROOT/scripts/services.sh"
-dotnet build "$ROOT/005_ZALMEZOWebApiControllers/ZALMEZO.Web.Api.csproj" -c Release -v q -nologo
-cd "$ROOT/005_ZALMEZOWebApiControllers"
+dotnet build "$ROOT/ZALMEZO.Web.Api/ZALMEZO.Web.Api.csproj" -c Release -v q -nologo
+cd "$ROOT/ZALMEZO.Web.Api"
 exec dotnet bin/Release/net10.0/ZALMEZO.Web.Api.dll "$@"
