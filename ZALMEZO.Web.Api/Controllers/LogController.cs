@@ -39,9 +39,9 @@ namespace ZALMEZO.Web.Api.Controllers
 		[Route("/HandleExceptionError")]
 		public IActionResult HandleExceptionError([FromServices] IHostEnvironment hostEnvironment)
 		{
-			var jsonSerilize = Singleton<JsonHelper>.Instance.SerializeObject(HttpContext.Features.Get<IExceptionHandlerFeature>()?.Error, false);
+			var errorJson = Singleton<JsonHelper>.Instance.SerializeObject(HttpContext.Features.Get<IExceptionHandlerFeature>()?.Error, false);
 
-			Singleton<LogHelper>.Instance.WriteLog(EventLogEntryType.Error, EventLogCustomType.ZALMEZOSystemError, jsonSerilize);
+			Singleton<LogHelper>.Instance.WriteLog(EventLogEntryType.Error, EventLogCustomType.ZALMEZOSystemError, errorJson);
 
 			return new EmptyResult();
 		}

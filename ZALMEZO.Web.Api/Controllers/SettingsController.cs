@@ -344,8 +344,8 @@ namespace ZALMEZO.Web.Api.Controllers
                 try
                 {
                     var exchangeController = new ExchangeController(httpContextAccessor, exchangeService, settingsService, logService);
-                    ExchangeLoginItem _item = JsonHelper.Instance.DeserizalizeObject<ExchangeLoginItem>(dto.JSON);
-                    var resultData = await exchangeController.CheckConnection(_item);
+                    ExchangeLoginItem exchangeLoginItem = JsonHelper.Instance.DeserizalizeObject<ExchangeLoginItem>(dto.JSON);
+                    var resultData = await exchangeController.CheckConnection(exchangeLoginItem);
                     return Ok(resultData);
                 }
                 catch (Exception ex)
@@ -381,8 +381,8 @@ namespace ZALMEZO.Web.Api.Controllers
                 try
                 {
                     var exchangeController = new ExchangeController(httpContextAccessor, exchangeService, settingsService, logService);
-                    OldDeviceRemoveIntervalItem _item = JsonHelper.Instance.DeserizalizeObject<OldDeviceRemoveIntervalItem>(dto.JSON);
-                    var resultData = await exchangeController.RemoveOldDevices(_item);
+                    OldDeviceRemoveIntervalItem intervalItem = JsonHelper.Instance.DeserizalizeObject<OldDeviceRemoveIntervalItem>(dto.JSON);
+                    var resultData = await exchangeController.RemoveOldDevices(intervalItem);
                     return Ok(resultData);
                 }
                 catch (Exception ex)
@@ -450,10 +450,10 @@ namespace ZALMEZO.Web.Api.Controllers
                 settingsItem.AdminMailRecipients = pSettingsItem.AdminMailRecipients;
 
                 string[] pAdminMailRecipients = pSettingsItem.AdminMailRecipients.Trim().Split(new char[] { ';', ',', ' ' });
-                foreach (var rec in pAdminMailRecipients)
+                foreach (var recipientText in pAdminMailRecipients)
                 {
-                    var _rec = rec.Trim();
-                    if (!_rec.IsNullOrEmpty() && !_rec.IsValidEmail())
+                    var recipient = recipientText.Trim();
+                    if (!recipient.IsNullOrEmpty() && !recipient.IsValidEmail())
                     {
                         var result = new ResultItem(false, null, "Invalid Email Data");
                         result.StatusCode = HttpStatusCode.BadRequest;
