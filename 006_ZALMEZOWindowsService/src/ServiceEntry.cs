@@ -245,8 +245,8 @@ namespace ZALMEZO.WindowsService
                                 }
                                 // This branch returns the result of RemoveAllSessions after a
                                 // successful login check.
-                                var oPowerShellResultItem2 = exchangeHelper.RemoveAllSessions();
-                                oCommunicationItem.AdditionalMessage = oPowerShellResultItem2.Serialize();
+                                var oRemoveSessionsResultItem = exchangeHelper.RemoveAllSessions();
+                                oCommunicationItem.AdditionalMessage = oRemoveSessionsResultItem.Serialize();
                             }
                         }
                         break;
