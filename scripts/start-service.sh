@@ -9,5 +9,5 @@ mkdir -p "$ROOT/.run"
 export ZALMEZO_ENCRYPTION_KEY="${ZALMEZO_ENCRYPTION_KEY:-e5fc97b1-5249-424c-86e6-f3829784083c}"
 export ZALMEZO_EXCHANGE_STORE="${ZALMEZO_EXCHANGE_STORE:-$ROOT/.run/exchange-store.json}"
 [ -f "$ZALMEZO_EXCHANGE_STORE" ] || cp "$ROOT/stubs/ExchangeServer/exchange-store.sample.json" "$ZALMEZO_EXCHANGE_STORE"
-dotnet build "$ROOT/006_ZALMEZOWindowsService/ZALMEZO.WindowsService.csproj" -c Release -v q -nologo
-exec dotnet "$ROOT/006_ZALMEZOWindowsService/bin/Release/net10.0/ZALMEZO.WindowsService.dll" "$@"
+dotnet build "$ROOT/ZALMEZO.WindowsService/ZALMEZO.WindowsService.csproj" -c Release -v q -nologo
+exec dotnet "$ROOT/ZALMEZO.WindowsService/bin/Release/net10.0/ZALMEZO.WindowsService.dll" "$@"

@@ -15,7 +15,7 @@ namespace ZALMEZO.Tests;
 /// </summary>
 public class ServiceScheduleTests
 {
-    internal static readonly string ServiceBuild = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "006_ZALMEZOWindowsService", "bin", "Debug", "net10.0"));
+    internal static readonly string ServiceBuild = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "ZALMEZO.WindowsService", "bin", "Debug", "net10.0"));
 
     /// <summary>
     /// Runs the service from 15:00:02 for two timer ticks with these schedule settings; gives the
