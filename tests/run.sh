@@ -11,5 +11,5 @@ command -v mono >/dev/null || DEBIAN_FRONTEND=noninteractive apt-get install -y 
     libmono-system-componentmodel-dataannotations4.0-cil >/dev/null
 dotnet test Backend.sln "$@"
 echo "007 ZENRILIO's Windows jobs under Mono:"
-dotnet build 007_ZENRILIO/example -v q -nologo > /dev/null
-mono 007_ZENRILIO/example/bin/Debug/net48/ZENRILIO.Example.exe
+dotnet build ZENRILIO/example -v q -nologo > /dev/null
+mono ZENRILIO/example/bin/Debug/net48/ZENRILIO.Example.exe
