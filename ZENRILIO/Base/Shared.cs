@@ -131,12 +131,12 @@ namespace ZENRILIO.Base
 
             if (displayName.IsNullOrEmpty()) return false;
             if (searchText.IsNullOrEmpty()) return true;
-            var srts = searchText.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            var regulars = srts.Where(x => !x.Contains("%") && !x.Contains("~"));
-            var startWiths = srts.Where(x => !x.StartsWith("%") && x.EndsWith("%")).Select(x => x.TrimEnd(new char[] { '%' }));
-            var endWiths = srts.Where(x => x.StartsWith("%") && !x.EndsWith("%")).Select(x => x.TrimStart(new char[] { '%' }));
-            var contains = srts.Where(x => x.StartsWith("%") && x.EndsWith("%")).Select(x => x.TrimStart(new char[] { '%' }).TrimEnd(new char[] { '%' }));
-            var notcontains = srts.Where(x => x.StartsWith("~")).Select(x => x.TrimStart(new char[] { '~' }));
+            var searchTerms = searchText.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var regulars = searchTerms.Where(x => !x.Contains("%") && !x.Contains("~"));
+            var startWiths = searchTerms.Where(x => !x.StartsWith("%") && x.EndsWith("%")).Select(x => x.TrimEnd(new char[] { '%' }));
+            var endWiths = searchTerms.Where(x => x.StartsWith("%") && !x.EndsWith("%")).Select(x => x.TrimStart(new char[] { '%' }));
+            var contains = searchTerms.Where(x => x.StartsWith("%") && x.EndsWith("%")).Select(x => x.TrimStart(new char[] { '%' }).TrimEnd(new char[] { '%' }));
+            var notcontains = searchTerms.Where(x => x.StartsWith("~")).Select(x => x.TrimStart(new char[] { '~' }));
             var displayNameArr = displayName.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             var retReg = true;
             if (regulars.Count() > 0)
@@ -211,11 +211,11 @@ namespace ZENRILIO.Base
                     {
                         // Padding guarantees at least four parts even when DisplayVersion is empty
                         // or short.
-                        var versionSrr = (filtereds[i].DisplayVersion + ".0.0.0.0").Replace("..", ".").TrimInLine().Trim().Split('.');
+                        var versionParts = (filtereds[i].DisplayVersion + ".0.0.0.0").Replace("..", ".").TrimInLine().Trim().Split('.');
                         // Each part weighs more than the largest value a version part can hold
                         // (65535), so no part spills into the one above it.
                         var ms = 100000L;
-                        var crc = versionSrr[0].ToLongDef() * ms * ms * ms + versionSrr[1].ToLongDef() * ms * ms + versionSrr[2].ToLongDef() * ms + versionSrr[3].ToLongDef();
+                        var crc = versionParts[0].ToLongDef() * ms * ms * ms + versionParts[1].ToLongDef() * ms * ms + versionParts[2].ToLongDef() * ms + versionParts[3].ToLongDef();
                         filtereds[i].VersionCRC = crc;
                     }
                     // Ascending order, so FirstOrDefault picks the oldest version.
