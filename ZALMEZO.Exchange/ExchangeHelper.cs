@@ -1,4 +1,3 @@
-using ZALMEZO.Exchange.Extensions;
 using Microsoft.PowerShell;
 using System;
 using System.Collections;
