@@ -13,13 +13,17 @@ namespace ZALMEZO.Services.Helpers
 
         }
 
+        /// <summary>
+        /// The cache key of a signed-in user, derived from the domain and the SAM account name, so
+        /// users with the same name in different domains have entries of their own.
+        /// </summary>
+        public static string CacheKey(LoginUserGroupItem loginUserGroupItem) => $"ZALMEZO-SetUser-{loginUserGroupItem.DomainObjectGuid}-{loginUserGroupItem.User.SamAccountName}";
+
         public ResultItem SetUser(HttpContext context, LoginUserGroupItem loginUserGroupItem)
         {
             try
             {
-                // The cache key is derived from the domain and the SAM account name, so users with
-                // the same name in different domains have entries of their own.
-                var cachedKey = $"ZALMEZO-SetUser-{loginUserGroupItem.DomainObjectGuid}-{loginUserGroupItem.User.SamAccountName}";
+                var cachedKey = CacheKey(loginUserGroupItem);
                 // Also stored on the request so later code in the same request can read it without
                 // going to the cache.
                 context.Items["LoginUserGroupItem"] = loginUserGroupItem;

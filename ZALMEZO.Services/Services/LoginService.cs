@@ -284,7 +284,7 @@ namespace ZALMEZO.Services.Services
                 {
                     return new ResultItem(true, null,null);
                 }
-                var cache = $"ZALMEZO-SetUser-{oUser.DomainObjectGuid}-{oUserInfo}";
+                var cache = UserSessionHelper.CacheKey(oUser);
 
                 var item = CacheHelper.Get<LoginUserGroupItem>(cache);
                 if (item != null)
