@@ -177,7 +177,7 @@ namespace ZALMEZO.Services.Services
                 if (isSmsEnable)
                 {
                     var sp = await _unitofwork.SmsPassRepository.GetAllAsync(a => a.SamAccountName == loginUserGroupItem.User.SamAccountName
-                                 && a.IsEnabled == 1 && a.IsDeleted == 0);
+                                 && a.IsEnabled == 1 && a.IsDeleted == 0 && !a.LoginStatusCode);
                     if (sp != null && sp.Count() > 0)
                     {
                         var res = sp.OrderByDescending(a => a.CreatedAt).FirstOrDefault();

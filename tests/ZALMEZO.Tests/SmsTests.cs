@@ -69,9 +69,10 @@ public class SmsTests(ApiFixture api)
     {
         var root = await api.RootClient();
         await Post(root, "Settings/SmsSettingUpdate", new { isSmsEnable = true, isCaptchaEnable = false, smsProviderEnum = 1, smsProvider = Provider() });
-        async Task<string> Login()
+        async Task<string> Login(bool deleteRows = true)
         {
-            api.Execute("DELETE FROM \"t_SmsPass\" WHERE \"SamAccountName\" = @value", "ayse");
+            if (deleteRows)
+                api.Execute("DELETE FROM \"t_SmsPass\" WHERE \"SamAccountName\" = @value", "ayse");
             var login = await Post(api.Client(), "Login/LoginZALMEZO", new { username = "ayse", password = "Ayse-Pass1", domain = Domain });
             Assert.Equal(300, login.GetProperty("data").GetProperty("validPeriod").GetDouble());
             return Sent("5321234567").Last();
@@ -86,6 +87,10 @@ public class SmsTests(ApiFixture api)
             var token = (await Pass(code)).GetProperty("data").GetString();
             Assert.Contains("ayse", new JwtSecurityToken(token).Claims.First(c => c.Type == "unique_name").Value);
             Assert.False((await Pass(code)).GetProperty("isOk").GetBoolean());
+
+            // A used code is no valid code: signing in again sends a new one, which gives a token.
+            code = await Login(deleteRows: false);
+            Assert.True((await Pass(code)).GetProperty("isOk").GetBoolean());
 
             code = await Login();
             for (var i = 0; i < 3; i++)
